@@ -1,0 +1,40 @@
+using System;
+using Xamarin.Forms;
+
+namespace SELLEREL
+{
+    public partial class more_contacts : ContentPage
+    {
+        DataTemplate type_item_template => new DataTemplate(() => list_item_cell(title_item_tapped));
+
+        DataTemplate enquiry_item_template => new DataTemplate(() => list_item_cell(enquiry_item_tap));
+
+        /// <summary>
+        /// Runs once per row, so each row gets its own recognizer; the handler's sender is that
+        /// row's grid, which inherits the row's item as BindingContext.
+        /// </summary>
+        ViewCell list_item_cell(EventHandler tapped)
+        {
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += tapped;
+
+            var grid = new Grid { Padding = new Thickness(0, 10, 0, 10) };
+            grid.GestureRecognizers.Add(tap);
+
+            var label = new Label
+            {
+                HorizontalTextAlignment = TextAlignment.Center,
+                FontSize = 15,
+                TextColor = Color.FromHex("#8a8786")
+            };
+
+            // Resolved against each row's bound item.
+            label.SetBinding(Label.TextProperty, "Name");
+
+            grid.Children.Add(label);
+
+            var viewCell = new ViewCell { View = grid };
+            return viewCell;
+        }
+    }
+}

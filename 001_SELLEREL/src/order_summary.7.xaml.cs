@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace SELLEREL
+{ 
+    public partial class order_summary : ContentPage
+    {
+    }
+}
