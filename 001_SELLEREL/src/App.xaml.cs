@@ -1,8 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
-using SharpRaven;
-using SharpRaven.Data;
 using SQLite;
 using System;
 using System.Collections.Generic;

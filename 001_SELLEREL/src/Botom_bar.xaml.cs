@@ -7,10 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using SELLEREL.Service;
-using SELLEREL.Extension.ButtomDialog;
 using System.Collections.ObjectModel;
-using SELLEREL.Extension;
-using SELLEREL.model.api_obj;
 
 namespace SELLEREL
 {

@@ -11,7 +11,7 @@ using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
-using SELLEREL.model.api_cls.register_user_cls;
+using static SELLEREL.model.api_cls.register_user_cls;
 using SELLEREL.model.api_cls;
 
 

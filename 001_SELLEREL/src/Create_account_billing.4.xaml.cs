@@ -7,15 +7,12 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using SELLEREL.CustomRender;
-using SELLEREL.Helpers;
-using SELLEREL.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SELLEREL
 {
     [XamlFilePath("Create_account_billing.xaml")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Create_account_billing : ContentPage
     {
 		/// <summary>

@@ -11,11 +11,10 @@ using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SELLEREL.Dependencies;
 using Rg.Plugins.Popup.Services;
 using SELLEREL.model;
 using SELLEREL.SQLite_AppSample;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 
 namespace SELLEREL
 {

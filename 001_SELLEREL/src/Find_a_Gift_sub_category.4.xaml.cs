@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Xamarin.Essentials;

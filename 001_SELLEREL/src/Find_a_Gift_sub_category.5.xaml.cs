@@ -1,12 +1,9 @@
 using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using SELLEREL.CustomRender;
-using SELLEREL.functions;
-using SELLEREL.helper;
 using SELLEREL.model;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -14,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SELLEREL
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 
 	public partial class Find_a_Gift_sub_category : ContentPage
 	{

@@ -3,13 +3,11 @@ using Rg.Plugins.Popup.Services;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using SELLEREL.CustomRender;
-using SELLEREL.Dependency_Service_Interface;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace SELLEREL
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Find_a_Gift_sub_category : ContentPage
     {
         /// <summary>

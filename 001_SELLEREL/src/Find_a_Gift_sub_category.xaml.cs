@@ -8,8 +8,8 @@ using Rg.Plugins.Popup.Services;
 using SELLEREL.Service;
 using SELLEREL.SQLite_AppSample;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.loose_tea_api;
-using SELLEREL.model.api_cls.get_pure_cart;
+using static SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.get_pure_cart;
 
 using SELLEREL.model;
 using SELLEREL.model.common_method;

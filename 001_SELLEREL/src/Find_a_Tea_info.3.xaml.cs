@@ -7,7 +7,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms.PlatformConfiguration;
 using SELLEREL.SQLite_AppSample;
-using SELLEREL.model.api_cls.detail_info;
+using static SELLEREL.model.api_cls.detail_info;
 using System.Text.RegularExpressions;
 
 namespace SELLEREL

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Plugin.Messaging;
 using SQLite;
-using SELLEREL.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;

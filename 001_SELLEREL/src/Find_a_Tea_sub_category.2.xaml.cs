@@ -5,7 +5,7 @@ using System.Linq;
 using SELLEREL.model;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using SELLEREL.model.api_cls.get_pure_cart;
+using static SELLEREL.model.api_cls.get_pure_cart;
 
 namespace SELLEREL
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using SELLEREL.Service;
 using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SELLEREL.Services;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using SELLEREL.Service;
@@ -14,10 +13,9 @@ using SELLEREL.model.common_method;
 using Rg.Plugins.Popup.Services;
 using SELLEREL.model.api_cls;
 using SELLEREL.model;
-using SELLEREL.model.api_cls.get_pure_cart;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.get_pure_cart;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using SELLEREL.SQLite_AppSample;
-using SELLEREL.view.two_column_products;
 using Xamarin.Essentials;
 
 namespace SELLEREL

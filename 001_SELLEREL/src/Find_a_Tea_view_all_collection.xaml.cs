@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
-using SELLEREL.model.api_cls.FindaTea_new_cls;
+using static SELLEREL.model.api_cls.FindaTea_new_cls;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using BELVEVO_Stagging.Service;
 using SELLEREL.model.api_cls;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Alnono.AppCenter.Shared;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
-using BELVEVO.Helper;
 
 namespace SELLEREL
 {

@@ -7,7 +7,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using SELLEREL.model.api_cls.location_cls_api;
+using static SELLEREL.model.api_cls.location_cls_api;
 using SELLEREL.Service;
 using Xamarin.Essentials;
 using Xamarin.Forms;

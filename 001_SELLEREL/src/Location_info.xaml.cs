@@ -11,7 +11,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using SELLEREL.CustomRender;
 using SELLEREL.interface_dependancy;
-using SELLEREL.model.api_cls.location_cls_api;
+using static SELLEREL.model.api_cls.location_cls_api;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
 using SELLEREL.model;
-using SELLEREL.model.api_cls.dynamic_homepage_api_cls;
+using static SELLEREL.model.api_cls.dynamic_homepage_api_cls;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

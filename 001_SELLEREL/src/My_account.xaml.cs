@@ -7,7 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using static SELLEREL.App;
-using static SELLEREL.SQLite_AppSample;
+using SELLEREL.SQLite_AppSample;
 
 namespace SELLEREL
 {

@@ -10,11 +10,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.CRM;
 using SELLEREL.Service;
 using Plugin.Connectivity;
-using SELLEREL.model.api_cls.my_order_history_cls;
-using SELLEREL.model.api_cls.get_addres;
+using static SELLEREL.model.api_cls.my_order_history_cls;
+using static SELLEREL.model.api_cls.get_addres;
 
 namespace SELLEREL
 {

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
-using SELLEREL.pages.popup;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

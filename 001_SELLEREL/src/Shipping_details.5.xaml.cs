@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Rg.Plugins.Popup.IoC;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.internal_storage;
-using SELLEREL.model.api_cls.customer_price_api;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using XamForms.Controls;
-using SELLEREL.model.request_model;
-using static SELLEREL.model.api_cls.self_collection_time_get;
 using Rg.Plugins.Popup.Services;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using static SELLEREL.order_summary;
 using Rg.Plugins.Popup.Extensions;
-using SELLEREL.model.api_cls.get_shipping_cost;
 using Plugin.Connectivity;
 
 namespace SELLEREL

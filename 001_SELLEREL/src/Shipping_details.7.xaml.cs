@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SELLEREL.Helpers;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 

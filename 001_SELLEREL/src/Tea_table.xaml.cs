@@ -6,7 +6,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.for_the_tea_table_cls;
+using static SELLEREL.model.api_cls.for_the_tea_table_cls;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

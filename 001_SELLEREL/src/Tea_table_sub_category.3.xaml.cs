@@ -11,15 +11,11 @@ using Plugin.Connectivity;
 
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
-using SELLEREL.carousel_api;
-using SELLEREL.Component;
-using SELLEREL.CustomRenderer;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using SELLEREL.model.common_method;
 using SELLEREL.SQLite_AppSample;
-using SELLEREL.SQLite_marketaddress;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -8,11 +8,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using SELLEREL.model;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using SELLEREL.model.common_method;
 using SELLEREL.Service;
 using SELLEREL.SQLite_AppSample;
-using SELLEREL.View.PopUps;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace SELLEREL

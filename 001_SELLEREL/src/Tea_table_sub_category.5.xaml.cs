@@ -11,7 +11,6 @@ using SELLEREL.CustomRender;
 using SELLEREL.model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static SELLEREL.models;
 
 namespace SELLEREL
 {

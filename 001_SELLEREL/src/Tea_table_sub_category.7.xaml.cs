@@ -1,19 +1,15 @@
 using System.Windows.Input;
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Plugin.Geolocator;
 using Plugin.Permissions;
 using Rg.Plugins.Popup.Extensions;
-using SharpRaven;
-using SELLEREL.AllpopUps;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SELLEREL
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Tea_table_sub_category : ContentPage
 	{
         /// <summary>

@@ -1,4 +1,3 @@
-using SELLEREL.CustomRender.Base.Global.DataModel.BackgroundModels;
 using Xamarin.Forms;
 
 namespace SELLEREL
@@ -8,12 +7,6 @@ namespace SELLEREL
     /// </summary>
     public partial class Tea_table_sub_category : ContentPage
     {
-        BackgroundImageModel BackgroundImageModels;
-        public Tea_table_sub_category()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Row template for the weight/variant list.
         /// </summary>

@@ -8,7 +8,7 @@ using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using SELLEREL.model;
-using SELLEREL.model.api_cls.news_api_cls;
+using static SELLEREL.model.api_cls.news_api_cls;
 using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,4 @@
-using SELLEREL.Model;
 using Xamarin.Forms;
-using SELLEREL.Proxies;
-using SELLEREL.CommonData;
 
 namespace SELLEREL
 {

@@ -10,6 +10,7 @@ using SELLEREL.Service;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
 using FFImageLoading.Forms;
+using static SELLEREL.model.api_cls.register_user_cls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using System;
-using SELLEREL.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -11,11 +11,11 @@ namespace SELLEREL
     using SELLEREL.interface_dependancy;
     using SELLEREL.Service;
     using SELLEREL.model;
-    using SELLEREL.model.api_cls.get_pure_cart;
-    using SELLEREL.model.api_cls.loose_tea_api;
+    using static SELLEREL.model.api_cls.get_pure_cart;
+    using static SELLEREL.model.api_cls.loose_tea_api;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using static SELLEREL.model.common_method;
+    using SELLEREL.model.common_method;
 
     public partial class favourit : ContentPage
     {

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.loose_tea_api;
+using static SELLEREL.model.api_cls.loose_tea_api;
 using SELLEREL.model.common_method;
 using SELLEREL.Service;
 using Xamarin.Forms;

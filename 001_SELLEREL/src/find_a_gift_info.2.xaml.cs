@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.products;
 using SELLEREL.Service;
 using SELLEREL.SQLite_AppSample;
 using Xamarin.Forms;

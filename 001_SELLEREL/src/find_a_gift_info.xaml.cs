@@ -4,14 +4,12 @@ using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup.Services.Animations;
-using SharpRaven.Data;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using SELLEREL.model.api_cls.detail_info;
+using static SELLEREL.model.api_cls.detail_info;
 using SELLEREL.SQLite_AppSample;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -19,7 +17,6 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 using static SELLEREL.App;
-using static SELLEREL.model.Device_token_cls;
 
 namespace SELLEREL
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FFImageLoading;
 using System.Net.Http.Headers;
 
 namespace SELLEREL

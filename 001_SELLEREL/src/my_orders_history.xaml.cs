@@ -7,13 +7,12 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using SELLEREL.model.api_cls.cart_api;
+using static SELLEREL.model.api_cls.cart_api;
 using SELLEREL.Service;
 using Xamarin.Forms;
-using SELLEREL.model.api_cls.my_account;
 using SELLEREL.SQLite_AppSample;
 using System.Linq;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using System.Threading.Tasks;
 
 namespace SELLEREL

@@ -1,16 +1,12 @@
 using System;
 using System.Linq;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.cart_api;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
-using SELLEREL.Resources.strings;
-using SELLEREL.services;
+using static SELLEREL.model.api_cls.cart_api;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static SELLEREL.model.api_cls.retrieve_all_details;
 using Xamarin.Essentials;
 using Plugin.Connectivity;
-using SELLEREL.Classes;
 using FFImageLoading.Forms;
 
 namespace SELLEREL

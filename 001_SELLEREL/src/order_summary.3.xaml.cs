@@ -1,4 +1,3 @@
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;

@@ -1,6 +1,4 @@
-using FFImageLoading;
 using FFImageLoading.Forms;
-using HtmlLabel.Plugin;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
@@ -12,7 +10,6 @@ using SELLEREL.model;
 using SELLEREL.model.common_method;
 using SELLEREL.Service;
 using SELLEREL.SQLite_AppSample;
-using Xamarin;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,9 +9,8 @@ using SELLEREL.model.api_cls;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using Plugin.Connectivity;
-using SELLEREL.util;
 using System.Net.Http;
 using Rg.Plugins.Popup.Pages;
 using SELLEREL.SQLite_AppSample;
@@ -19,7 +18,6 @@ using SELLEREL.model;
 
 namespace SELLEREL
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class order_summary : ContentPage
     {
         /// <summary>

@@ -6,22 +6,15 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.ObjectModel;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
-using static Xamarin.Essentials.Permissions;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Extensions;
 
-using static SELLEREL.model.api_cls.cart_api.Root;
 using SELLEREL.Service;
-using static SELLEREL.model.api_cls.get_pure_cart.Root;
-using SELLEREL.model.api_cls.rewards_payment_checkout_cls;
-using SELLEREL.model.Payfort;
+using static SELLEREL.model.api_cls.rewards_payment_checkout_cls;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Plugin.Connectivity;
-using static SELLEREL.model.api_cls.empty_cart.Root;
-using SELLEREL.model.forPopup;
-using SELLEREL.model.api_cls.validatecart;
 
 namespace SELLEREL
 {

@@ -1,4 +1,3 @@
-using FFImageLoading;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using System;

@@ -1,15 +1,9 @@
 using System;
 using System.Net.Http;
-using SELLEREL.BELVEVO_Handler;
-using SELLEREL.BELVEVO_Lib.CustomException;
-using SELLEREL.BELVEVO_Model.Login;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
-using SELLEREL.BELVEVO_Lib.Resource;
-using FFImageLoading;
-using XamForms.Controls.Calendar;
 using Rg.Plugins.Popup.Services;
 
 namespace SELLEREL

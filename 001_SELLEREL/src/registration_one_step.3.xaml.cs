@@ -1,11 +1,7 @@
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
-using SELLEREL.Database;
-using SELLEREL.Helper;
-using SELLEREL.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static SELLEREL.Helper.CustomControl;
 
 namespace SELLEREL
 {

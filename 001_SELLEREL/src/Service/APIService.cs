@@ -8,11 +8,11 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
-using SELLEREL.model.api_cls.delivery_date_time_cls;
-using SELLEREL.model.api_cls.favourite_get_api;
-using SELLEREL.model.api_cls.my_order_history_cls;
-using SELLEREL.model.common_method.add_to_cart;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
+using static SELLEREL.model.api_cls.delivery_date_time_cls;
+using static SELLEREL.model.api_cls.favourite_get_api;
+using static SELLEREL.model.api_cls.my_order_history_cls;
+using static SELLEREL.model.common_method.add_to_cart;
 using Xamarin.Forms;
 
 namespace SELLEREL.Service

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Converters;
 using SELLEREL.model;
 using SELLEREL.model.api_cls;
-using SELLEREL.model.api_cls.cart_and_order_get_final;
+using static SELLEREL.model.api_cls.cart_and_order_get_final;
 using SELLEREL.model.common_method;
 
 namespace SELLEREL.Service

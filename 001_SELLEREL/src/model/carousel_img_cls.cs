@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
-using FFImageLoading.Transformations;
 using Plugin.Connectivity;
-using FFImageLoading.Svg.Forms;
 
 namespace SELLEREL.model
 {

@@ -1,7 +1,5 @@
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Pages;
-using FFImageLoading.Transformations;
-using FFImageLoading.Svg.Forms;
 using Xamarin.Forms;
 using System.ComponentModel;
 using SELLEREL.model.common_method;

@@ -1,7 +1,5 @@
 using Rg.Plugins.Popup.Pages;
-using FFImageLoading.Transformations;
 using Plugin.Connectivity;
-using FFImageLoading.Svg.Forms;
 using Xamarin.Forms;
 using System.ComponentModel;
 
