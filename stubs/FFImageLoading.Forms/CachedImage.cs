@@ -12,8 +12,23 @@ namespace FFImageLoading.Forms
 
         public ImageSource LoadingPlaceholder { get; set; }
         public bool DownsampleToViewSize { get; set; }
-        public double DownsampleWidth { get; set; }
-        public double DownsampleHeight { get; set; }
+        public static readonly BindableProperty DownsampleWidthProperty =
+            BindableProperty.Create(nameof(DownsampleWidth), typeof(double), typeof(CachedImage), 0d);
+
+        public static readonly BindableProperty DownsampleHeightProperty =
+            BindableProperty.Create(nameof(DownsampleHeight), typeof(double), typeof(CachedImage), 0d);
+
+        public double DownsampleWidth
+        {
+            get { return (double)GetValue(DownsampleWidthProperty); }
+            set { SetValue(DownsampleWidthProperty, value); }
+        }
+
+        public double DownsampleHeight
+        {
+            get { return (double)GetValue(DownsampleHeightProperty); }
+            set { SetValue(DownsampleHeightProperty, value); }
+        }
 
         protected override void OnPropertyChanged(string propertyName = null)
         {
