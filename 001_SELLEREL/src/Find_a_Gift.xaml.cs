@@ -37,7 +37,7 @@ namespace SELLEREL
         }
         async void Find_a_Gift_AppearingAsync()
         {
-            var page = new LoadingPopupPage(delayseconds: 3);
+            var page = new LoadingPopupPage(i: 3);
             await Navigation.PushPopupAsync(page, true);
             try
             {
@@ -97,7 +97,7 @@ namespace SELLEREL
                     {
                         await Navigation.PopAllPopupAsync(true);
                     }
-                    var ps = new no_internet(value: "Please check your internet connection");
+                    var ps = new no_internet(msg: "Please check your internet connection");
                     await Navigation.PushPopupAsync(ps, true);
                 }
             }
@@ -109,7 +109,7 @@ namespace SELLEREL
                 {
                     await Navigation.PopAllPopupAsync(true);
                 }
-                var ps = new no_internet(value: "Something went wrong");
+                var ps = new no_internet(msg: "Something went wrong");
                 await Navigation.PushPopupAsync(ps, true);
             }
         }
@@ -122,7 +122,7 @@ namespace SELLEREL
             // The tapped image's binding context is the row's Datum, so its name, url, image and
             // size travel to the category page.
             var view = (Datum)((CachedImage)sender).BindingContext;
-            Navigation.PushAsync(new Find_a_Gift_sub_category(value: view.Name, leftTagPressed: true, selectedTag: null, sub_menu_url_per:view.Url,imageurl:view.Image,value_text:view.CategoryText,height_req_demo:view.height_req,width_req_demo:view.width_req));
+            Navigation.PushAsync(new Find_a_Gift_sub_category(lbl_ti: view.Name, main_layout_visible: true, search_entry: null, classification:view.Url,img:view.Image,subtext:view.CategoryText,h:view.height_req,w:view.width_req));
 
         }
     }

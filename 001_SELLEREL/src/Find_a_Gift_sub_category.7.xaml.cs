@@ -13,6 +13,17 @@ namespace SELLEREL
 	public partial class Find_a_Gift_sub_category : ContentPage
     {
         /// <summary>
+        /// Row loader of the product list (loose_listview): each row is LoadDataTemplate's.
+        /// </summary>
+        private sealed class gm
+        {
+            internal object[] parentValues;
+            internal Find_a_Gift_sub_category root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
+        /// <summary>
         /// Builds the visual tree for one list row and returns it as a ViewCell. Every row gets its
         /// own recognizers, labels and images, and all text, images and visibility flags come from
         /// bindings to the row's item.

@@ -11,6 +11,74 @@ namespace SELLEREL
     public partial class Find_a_Gift_sub_category : ContentPage
     {
         /// <summary>
+        /// Row loader of the weight list (ListView1): one CreateGramsItemTemplate row.
+        /// </summary>
+        private sealed class gn
+        {
+            internal object[] parentValues;
+            internal Find_a_Gift_sub_category root;
+
+            internal object LoadDataTemplate() => root.CreateGramsItemTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Row loader of the sort list (ListView2): one CreateShortItemTemplate row.
+        /// </summary>
+        private sealed class go
+        {
+            internal object[] parentValues;
+            internal Find_a_Gift_sub_category root;
+
+            internal object LoadDataTemplate() => root.CreateShortItemTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Row loader of the refine list (Refine_listview), as Tea_table_sub_category's tp: a
+        /// header row (FacetName and arrow, tapped into popular_searches_up_down_arrow) and a
+        /// checkbox row (imgsrc tapped into check_sub_list, Label in txt_clr).
+        /// </summary>
+        private sealed class gp
+        {
+            internal object[] parentValues;
+            internal Find_a_Gift_sub_category root;
+
+            internal object LoadDataTemplate()
+            {
+                var titleLayout = new StackLayout { HeightRequest = 50, Orientation = StackOrientation.Horizontal };
+                titleLayout.SetBinding(VisualElement.IsVisibleProperty, "is_vis_title");
+                var titleGrid = new Grid();
+                titleGrid.Children.Add(new FFImageLoading.Forms.CachedImage { Source = "bg_brown5.png", Aspect = Aspect.Fill, WidthRequest = 390 });
+                var titleRow = new StackLayout { Spacing = -50, VerticalOptions = LayoutOptions.CenterAndExpand, Orientation = StackOrientation.Horizontal };
+                var arrowTap = new TapGestureRecognizer();
+                arrowTap.Tapped += root.popular_searches_up_down_arrow;
+                titleRow.GestureRecognizers.Add(arrowTap);
+                var facetLabel = new Label { Margin = new Thickness(20, 0, 0, 0), FontSize = 15, TextColor = Color.FromRgb(193, 190, 190), FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                facetLabel.SetBinding(Label.TextProperty, "FacetName");
+                titleRow.Children.Add(facetLabel);
+                var arrowImage = new FFImageLoading.Forms.CachedImage { HeightRequest = 15, WidthRequest = 15, Aspect = Aspect.AspectFit };
+                arrowImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, "arrow_img");
+                titleRow.Children.Add(new StackLayout { Margin = new Thickness(10, 0, 10, 0), WidthRequest = 50, Children = { arrowImage } });
+                titleGrid.Children.Add(titleRow);
+                titleLayout.Children.Add(titleGrid);
+
+                var popularlist = new StackLayout { Margin = new Thickness(10, 0, 0, 0) };
+                popularlist.SetBinding(VisualElement.IsVisibleProperty, "is_vis_sub_title");
+                var checkImage = new FFImageLoading.Forms.CachedImage { Aspect = Aspect.AspectFit, WidthRequest = 15, HeightRequest = 15 };
+                checkImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, "imgsrc");
+                var checkTap = new TapGestureRecognizer();
+                checkTap.Tapped += root.check_sub_list;
+                checkImage.GestureRecognizers.Add(checkTap);
+                var optionLabel = new Label { Margin = new Thickness(10), FontSize = 13, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                optionLabel.SetBinding(Label.TextColorProperty, "txt_clr");
+                optionLabel.SetBinding(Label.TextProperty, "Label");
+                var optionRow = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { checkImage, optionLabel } };
+                popularlist.Children.Add(new Grid { Margin = new Thickness(10, 0, 0, 0), Children = { optionRow } });
+
+                return new ViewCell { View = new StackLayout { Spacing = 0, Children = { titleLayout, popularlist } } };
+            }
+        }
+
+        /// <summary>
         /// Builds the row template for the variant list; the factory runs once per realised cell,
         /// so each row gets its own grid, gesture recognizer and label.
         /// </summary>

@@ -64,6 +64,8 @@ namespace SELLEREL
         int i = 1;
         private bool isThereMorePage = true;
         SELLEREL.model.api_cls.loose_tea_api.Product f = new SELLEREL.model.api_cls.loose_tea_api.Product();
+        // The product whose bag icon was tapped (grid_tap_for_shoping); Done_grms_tap reads it as f.
+        SELLEREL.model.api_cls.loose_tea_api.Product grid_in_click { get => f; set => f = value; }
         Boolean IS_TOGO_FOR_SEARCH = true;
         public ObservableCollection<string> a = new ObservableCollection<string>();
         Grid old_gram_stack = new Grid();

@@ -307,7 +307,7 @@ namespace SELLEREL
                 // was changed; gu may still be null if the cast failed.
                 if(Title_lbl.Text != "FIND A TEA")
                 {
-                    await this.Navigation.PushAsync(new Find_a_Tea_sub_category(gu.TeaName, true, null, gu.AppLink,gu.CategoryText, gu.TeaPhoto, gu.height_req, gu.width_req));
+                    await this.Navigation.PushAsync(new Find_a_Tea_sub_category(gu.TeaName, true, null, gu.AppLink, gu.TeaPhoto, gu.CategoryText, gu.height_req, gu.width_req));
                 }
                
 

@@ -6,6 +6,35 @@ namespace SELLEREL
 {
     public partial class Find_a_Tea_sub_category : ContentPage
     {
+        private Grid super_grid;
+        private StackLayout Header;
+        private Grid default_header;
+        private Label Title_lbl;
+        private CachedImage search_stack_img;
+        private Grid search_header;
+        private Entry enter_search;
+        private Grid main_layout;
+        private Label sort_lbl;
+        private CachedImage up_down_price_arrow;
+        private StackLayout refined_is_true_stack;
+        private ScrollView refine_result_string_listview;
+        private StackLayout st_lv;
+        private Listview_scroll_to_top loose_listview;
+        private back_to_top bck_2_top;
+        private Grid list_grams;
+        private BoxView background_boxview;
+        private ListView ListView1;
+        private Grid short_list;
+        private ListView ListView2;
+        private StackLayout main_search_layout;
+        private StackLayout Refine_listview;
+        private StackLayout error_stack;
+        private Label error_lbl;
+        private Grid search_loader_stack;
+        private CachedImage im;
+        private Botom_bar footer;
+        private StackLayout search_footer;
+
         /// <summary>
         /// Row 1 stacks alternate views shown by IsVisible; later children draw on top.
         /// </summary>

@@ -12,6 +12,9 @@ namespace SELLEREL
     {
         private sealed partial class jh
         {
+            internal object[] parentValues;
+            internal Find_a_Tea_sub_category root;
+
             /// <summary>
             /// Builds one list row and returns it as a ViewCell. Every call makes a fresh set of
             /// views, so no view or gesture recognizer is shared between rows, and each row binds
@@ -248,6 +251,50 @@ namespace SELLEREL
                     grms_lbl.StyleId = "grms_lbl";
                 }
                 return viewCell;
+            }
+        }
+
+        /// <summary>
+        /// Builds one row of the weight list: a grid coloured by the variant's bg_color, tapped
+        /// into grams_ItemSelected, showing VariantText.
+        /// </summary>
+        private sealed partial class ji
+        {
+            internal object[] parentValues;
+            internal Find_a_Tea_sub_category root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { Padding = new Thickness(0, 10, 0, 10) };
+                grid.SetBinding(VisualElement.BackgroundColorProperty, "bg_color");
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += root.grams_ItemSelected;
+                grid.GestureRecognizers.Add(tap);
+                var label = new Label { HorizontalTextAlignment = TextAlignment.Center, FontSize = 15, TextColor = Color.FromRgb(138, 135, 134) };
+                label.SetBinding(Label.TextProperty, "VariantText");
+                grid.Children.Add(label);
+                return new ViewCell { View = grid };
+            }
+        }
+
+        /// <summary>
+        /// Builds one row of the sort list: a grid tapped into short_ItemSelected, showing sort_by.
+        /// </summary>
+        private sealed partial class jj
+        {
+            internal object[] parentValues;
+            internal Find_a_Tea_sub_category root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { Padding = new Thickness(0, 10, 0, 10) };
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += root.short_ItemSelected;
+                grid.GestureRecognizers.Add(tap);
+                var label = new Label { HorizontalTextAlignment = TextAlignment.Center, FontSize = 15, TextColor = Color.FromRgb(138, 135, 134) };
+                label.SetBinding(Label.TextProperty, "sort_by");
+                grid.Children.Add(label);
+                return new ViewCell { View = grid };
             }
         }
     }

@@ -138,7 +138,7 @@ namespace SELLEREL
 
                     // Not awaited, so the popups are cleared right away, without waiting for the
                     // push to finish.
-                    Navigation.PushAsync(new Find_a_Tea_sub_category(dd.TeaName, true, null, (spesific_link_1203), "",""));
+                    Navigation.PushAsync(new Find_a_Tea_sub_category(dd.TeaName, true, null, (spesific_link_1203), "","", 0, 0));
 
                     if (PopupNavigation.Instance.PopupStack.Any())
                     {
@@ -166,7 +166,7 @@ namespace SELLEREL
                 {
                     string spesific_link_1203 = dd.AppLink.Substring(dd.AppLink.LastIndexOf('=') + 1);
 
-                    await Navigation.PushAsync(new Find_a_Tea_sub_category(dd.TeaName, true, null, (spesific_link_1203), "", ""));
+                    await Navigation.PushAsync(new Find_a_Tea_sub_category(dd.TeaName, true, null, (spesific_link_1203), "", "", 0, 0));
 
                 }
                
@@ -202,7 +202,7 @@ namespace SELLEREL
 
             // A fixed category and the local-search key open the search view instead of a specific
             // category.
-            Navigation.PushAsync(new Find_a_Tea_sub_category("LOOSE TEA", false, null, "Find_A_TEA_LOCAL_SEARCH", "", ""));
+            Navigation.PushAsync(new Find_a_Tea_sub_category("LOOSE TEA", false, null, "Find_A_TEA_LOCAL_SEARCH", "", "", 0, 0));
         }
    
     }

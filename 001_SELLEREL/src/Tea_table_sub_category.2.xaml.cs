@@ -168,7 +168,7 @@ namespace SELLEREL
                                     // The cart is fetched fresh so the add-or-change decision uses
                                     // the server state. When the fetch returns null, the previous
                                     // Dt_cart_obj contents are kept and used.
-                                    RootObject dta = await service.get_pure_cart_item();
+                                    get_pure_cart.RootObject dta = await service.get_pure_cart_item();
 									if (dta != null ) {
 										Dt_cart_obj.Clear();
 										Dt_cart_obj.Add(dta);

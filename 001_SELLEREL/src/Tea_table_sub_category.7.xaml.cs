@@ -13,6 +13,17 @@ namespace SELLEREL
 	public partial class Tea_table_sub_category : ContentPage
 	{
         /// <summary>
+        /// Row loader of the product list (loose_listview): each row is CreateSubCategoryCell's.
+        /// </summary>
+        private sealed partial class tl
+        {
+            internal object[] parentValues;
+            internal Tea_table_sub_category root;
+
+            internal object LoadDataTemplate() => root.CreateSubCategoryCell();
+        }
+
+        /// <summary>
         /// Builds one row of the product list.
         /// </summary>
         ViewCell CreateSubCategoryCell()

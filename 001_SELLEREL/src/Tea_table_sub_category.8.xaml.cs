@@ -8,6 +8,28 @@ namespace SELLEREL
     public partial class Tea_table_sub_category : ContentPage
     {
         /// <summary>
+        /// Row loader of the weight list (ListView1): one CreateGramsItemTemplate row.
+        /// </summary>
+        private sealed partial class tm
+        {
+            internal object[] parentValues;
+            internal Tea_table_sub_category root;
+
+            internal object LoadDataTemplate() => root.CreateGramsItemTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Row loader of the sort list (ListView2): one CreateSortItemTemplate row.
+        /// </summary>
+        private sealed partial class tn
+        {
+            internal object[] parentValues;
+            internal Tea_table_sub_category root;
+
+            internal object LoadDataTemplate() => root.CreateSortItemTemplate().CreateContent();
+        }
+
+        /// <summary>
         /// Row template for the weight/variant list.
         /// </summary>
         DataTemplate CreateGramsItemTemplate()

@@ -58,7 +58,7 @@ namespace SELLEREL
         {
             // Marks that the shopper used the back-to-top button.
             is_back_to_touch = false;
-            loose_listview.ScrollToTop(animated: true);
+            loose_listview.ScrollToTop(animate: true);
             footer.IsVisible = true;
             bck_2_top.IsVisible = false;
         }

@@ -4,6 +4,32 @@ using Xamarin.Forms.Internals;
 
 namespace SELLEREL {
     public partial class Tea_table_sub_category : ContentPage {
+        private StackLayout Header;
+        private Grid default_header;
+        private Label Title_lbl;
+        private CachedImage search_stack_img;
+        private Grid search_header;
+        private Entry enter_search;
+        private Grid main_layout;
+        private Label sort_lbl;
+        private CachedImage up_down_price_arrow;
+        private ScrollView refine_result_string_listview;
+        private StackLayout st_lv;
+        private CustomRender.Listview_scroll_to_top loose_listview;
+        private back_to_top bck_2_top;
+        private Grid list_grams;
+        private ListView ListView1;
+        private Grid short_list;
+        private ListView ListView2;
+        private Grid main_search_layout;
+        private ListView Refine_listview;
+        private StackLayout error_stack;
+        private Label error_lbl;
+        private Grid search_loader_stack;
+        private CachedImage im;
+        private Botom_bar footer;
+        private StackLayout search_footer;
+
         private void InitializeComponent() {
             var pageBackground = new Color(0.12549020349979401D, 0.10588235408067703D, 0.098039217293262482D, 1D);
             var sortTextColor = new Color(0.8784313797950745D, 0.7372549176216125D, 0.7137255072593689D, 1D);

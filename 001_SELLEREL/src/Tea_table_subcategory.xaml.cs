@@ -5,6 +5,9 @@ using Xamarin.Forms.Internals;
 namespace SELLEREL {
     public partial class Tea_table_sub_category : ContentPage {
         private sealed partial class tp {
+            internal object[] parentValues;
+            internal Tea_table_sub_category root;
+
             /// <summary>
             /// Builds one ViewCell per bound item: a 50-high header row (FacetName plus arrow) and,
             /// below it, one checkbox row (imgsrc plus Label). Each visible value comes from a
