@@ -2,6 +2,7 @@ using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using SELLEREL.model;
@@ -12,8 +13,71 @@ using Xamarin.Forms.Xaml;
 
 namespace SELLEREL
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Shipping_details : ContentPage
     {
+        private readonly IAPIService service;
+        model.api_cls.member_info.RootObject n;
+        model.api_cls.member_info.RootObject bil_addrs;
+        string CART_ID = "";
+        model.api_cls.payment_order_cls.RootObject newobject;
+        ObservableCollection<get_country_cls> dt_country;
+        ObservableCollection<model.api_cls.get_addres.RootObject> address_dt;
+        ObservableCollection<model.api_cls.delivery_date_time_cls.DeliveryDateTimeDTOSelfCollection> self_coll_date_dt;
+        ObservableCollection<model.api_cls.delivery_date_time_cls.PickupShopCollection> self_coll_shop_dt;
+        ObservableCollection<model.api_cls.delivery_date_time_cls.DeliveryDateTimeCollection> date_collection_dt;
+        ObservableCollection<model.api_cls.shipping_method_cls.ShippingCollection> shipping_method_dt;
+        ObservableCollection<string> time_dt;
+        ObservableCollection<model.api_cls.rewards_payment_checkout_cls.RootObject> promotion_dt;
+        public ObservableCollection<model.api_cls.cart_and_order_get_final.RootObject> Dt_cart_obj { get; set; }
+        public ObservableCollection<model.api_cls.get_pure_cart.RootObject> Dt_cart_pure_obj { get; set; }
+        ObservableCollection<Promotion_price_text_cls> PRO_COLLECTION_DT;
+        ObservableCollection<XamForms.Controls.SpecialDate> avai_date_delivery;
+        ObservableCollection<XamForms.Controls.SpecialDate> avai_date_self_coll;
+        Grid old_title_stack = new Grid();
+        Grid old_country_stack = new Grid();
+        Grid old_address_stack = new Grid();
+        Grid old_time_stack = new Grid();
+        Grid old_shipping_method_stack = new Grid();
+        Grid old_self_coll_shop_stack = new Grid();
+
+        /// <summary>
+        /// Opened by order_summary with its cart, cart id and promotion rows; the other arguments
+        /// are passed on by the caller but the page reloads those values itself.
+        /// </summary>
+        public Shipping_details(ObservableCollection<model.api_cls.cart_and_order_get_final.RootObject> dt_cart_obj, string cartId, bool rewardApplied, string totalText, string subTotalText, ObservableCollection<Promotion_price_text_cls> pro_collection_dt, bool isSelfCollection, string VoucherCode, string VoucherStillValid, bool HasVoucherDiscount, bool HasProductDiscount)
+        {
+            InitializeComponent();
+            service = new APIService();
+            dt_country = new ObservableCollection<get_country_cls>();
+            address_dt = new ObservableCollection<model.api_cls.get_addres.RootObject>();
+            self_coll_date_dt = new ObservableCollection<model.api_cls.delivery_date_time_cls.DeliveryDateTimeDTOSelfCollection>();
+            self_coll_shop_dt = new ObservableCollection<model.api_cls.delivery_date_time_cls.PickupShopCollection>();
+            date_collection_dt = new ObservableCollection<model.api_cls.delivery_date_time_cls.DeliveryDateTimeCollection>();
+            shipping_method_dt = new ObservableCollection<model.api_cls.shipping_method_cls.ShippingCollection>();
+            time_dt = new ObservableCollection<string>();
+            promotion_dt = new ObservableCollection<model.api_cls.rewards_payment_checkout_cls.RootObject>();
+            Dt_cart_pure_obj = new ObservableCollection<model.api_cls.get_pure_cart.RootObject>();
+            avai_date_delivery = new ObservableCollection<XamForms.Controls.SpecialDate>();
+            avai_date_self_coll = new ObservableCollection<XamForms.Controls.SpecialDate>();
+            Dt_cart_obj = dt_cart_obj;
+            CART_ID = cartId;
+            PRO_COLLECTION_DT = pro_collection_dt;
+
+            ListView2.ItemTemplate = CreateCountryTemplate();
+            ListView_time.ItemTemplate = CreateTimeTemplate();
+            ListView_shipping_method.ItemTemplate = CreateShippingMethodTemplate();
+            ListView_self_coll_shop.ItemTemplate = CreateSelfCollectionTemplate();
+
+            // These are the only two title choices the picker offers.
+            ListView1.ItemsSource = new ObservableCollection<type_list_cls> { new type_list_cls { txt = "Mr" }, new type_list_cls { txt = "Ms" } };
+
+            calculatePrice();
+            // Not awaited: the page shows at once and fills itself as the member, countries and
+            // addresses arrive.
+            showUIAsync();
+        }
+
         /// <summary>
         /// Builds the page from live data. It shows billing details from the member record, checks
         /// the billing country against the shippable countries, then shows either the
@@ -44,6 +108,8 @@ namespace SELLEREL
                     // the country check, which reads n.Country, so a null here is caught by the
                     // catch block, which replaces this message with "Something went wrong".
                     n = await service.get_members();
+                    // The member record is also the billing side that next_step sends.
+                    bil_addrs = n;
                     if (n == null)
                     {
                         if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
