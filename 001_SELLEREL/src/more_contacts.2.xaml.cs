@@ -36,5 +36,23 @@ namespace SELLEREL
             var viewCell = new ViewCell { View = grid };
             return viewCell;
         }
+
+        /// <summary>
+        /// Row loaders that InitializeComponent hands to the two lists: lh makes a title row,
+        /// li an enquiry-type row.
+        /// </summary>
+        class lh
+        {
+            public more_contacts root;
+            public object[] parentValues;
+            public object LoadDataTemplate() => root.type_item_template.CreateContent();
+        }
+
+        class li
+        {
+            public more_contacts root;
+            public object[] parentValues;
+            public object LoadDataTemplate() => root.enquiry_item_template.CreateContent();
+        }
     }
 }

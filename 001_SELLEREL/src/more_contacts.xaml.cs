@@ -6,6 +6,14 @@ namespace SELLEREL
 {
     public partial class more_contacts : ContentPage
     {
+        Label Title_lbl, type_lbl, enquiry_lbl;
+        Grid default_header, main_layout, type_list, enquiry_list, success_popup;
+        StackLayout Header, search_footer;
+        Entry First_name_txt, Last_name_txt, email_txt, country_code_txt, contact_no;
+        Editor msg_txt;
+        ListView ListView1, ListView2;
+        Botom_bar footer;
+
         /// <summary>
         /// Builds the whole page in code; overlays share row 1, later-added children draw on top.
         /// </summary>

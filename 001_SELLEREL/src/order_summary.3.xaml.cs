@@ -11,6 +11,7 @@ using SELLEREL.model;
 using SELLEREL.model.api_cls;
 using SELLEREL.Service;
 using SELLEREL.SQLite_AppSample;
+using common_method = SELLEREL.model.common_method;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -102,7 +102,7 @@ namespace SELLEREL
             // empty list on every reload or retry.
             product_dt.Clear();
 
-            model.forPopup.LoadingPopupPage test1 = new model.forPopup.LoadingPopupPage(3);
+            LoadingPopupPage test1 = new LoadingPopupPage(3);
             await Navigation.PushPopupAsync(test1);
             try
             {
@@ -355,7 +355,7 @@ namespace SELLEREL
         /// </summary>
         private async void checkbox_tap_is_a_gift(SELLEREL.model.api_cls.cart_api.OrderLine obj)
         {
-            model.forPopup.LoadingPopupPage test1 = new model.forPopup.LoadingPopupPage(3);
+            LoadingPopupPage test1 = new LoadingPopupPage(3);
             await Navigation.PushPopupAsync(test1);
             try
             {
