@@ -16,11 +16,40 @@ using System.Net.NetworkInformation;
 using Plugin.Messaging;
 using System.Globalization;
 using SELLEREL.model.common_method;
+using System.Collections.ObjectModel;
+using SELLEREL.Service;
 
 namespace SELLEREL
 {
     public partial class Find_a_Tea_info : ContentPage
     {
+        private readonly IAPIService service;
+        public ObservableCollection<model.api_cls.get_pure_cart.RootObject> Dt_cart_obj { get; set; }
+        public ObservableCollection<model.api_cls.detail_info.Variant> variant_dt { get; set; }
+        Grid old_gram_stack;
+        string LINK, IMG_SRC, PRODUCT_ID, VARIANT_ID;
+        string p_id, title, product_web_url, image_share, message;
+        double old_Y;
+
+        /// <summary>
+        /// Opens the detail of one product: link is the detail query after App.Api, image the
+        /// picture shown until the detail arrives, variant the variant id or gram text of the row.
+        /// </summary>
+        public Find_a_Tea_info(string link, string image, string productId, string variant)
+        {
+            InitializeComponent();
+            service = new APIService();
+            Dt_cart_obj = new ObservableCollection<model.api_cls.get_pure_cart.RootObject>();
+            variant_dt = new ObservableCollection<model.api_cls.detail_info.Variant>();
+            old_gram_stack = new Grid();
+            LINK = link;
+            IMG_SRC = image;
+            PRODUCT_ID = productId;
+            VARIANT_ID = variant;
+            SetListTemplates();
+            Find_a_Tea_info_AppearingAsync();
+        }
+
         /// <summary>
         /// This runs when the page appears. It fills every product field from one detail request,
         /// and on any failure it removes this page from navigation. Because it is async void,

@@ -566,6 +566,7 @@ namespace SELLEREL
         {
             // ItemsSource is detached while variant_dt is rebuilt and recoloured, then assigned
             // again so the list shows the new colours.
+            f = (View)sender;
             ListView1.ItemsSource = null;
             list_grams.IsVisible = true;
 

@@ -6,11 +6,13 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using static SELLEREL.model.api_cls.detail_info;
 using SELLEREL.SQLite_AppSample;
+using SELLEREL.Service;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -22,6 +24,53 @@ namespace SELLEREL
 {
     public partial class find_a_gift_info : ContentPage
     {
+        private readonly IAPIService service;
+        public ObservableCollection<model.api_cls.get_pure_cart.RootObject> Dt_cart_obj { get; set; }
+        public ObservableCollection<Variant> variant_dt { get; set; }
+        Grid old_gram_stack;
+        // The bag control last tapped (grid_tap_for_shoping); Done_grms_tap reads it.
+        View f;
+        string LINK, IMG_SRC, PRODUCT_ID, VARIANT_ID;
+        string p_id, title, product_web_url, message;
+        double old_Y;
+
+        /// <summary>
+        /// Opens the detail of one gift: link is the detail query after App.Api, image the picture
+        /// shown until the detail arrives, variant the variant id or gram text of the row.
+        /// </summary>
+        public find_a_gift_info(string link, string image, string productId, string variant)
+        {
+            InitializeComponent();
+            service = new APIService();
+            Dt_cart_obj = new ObservableCollection<model.api_cls.get_pure_cart.RootObject>();
+            variant_dt = new ObservableCollection<Variant>();
+            old_gram_stack = new Grid();
+            LINK = link;
+            IMG_SRC = image;
+            PRODUCT_ID = productId;
+            VARIANT_ID = variant;
+            ListView1.ItemTemplate = CreateGramsItemTemplate();
+            find_a_gift_info_AppearingAsync();
+        }
+
+        /// <summary>
+        /// Opens the detail of the tapped tile of a strip (image, title, link, id), with an empty
+        /// fourth argument.
+        /// </summary>
+        async void Tgr_Tapped(object sender, EventArgs e)
+        {
+            StackLayout rcv = (StackLayout)sender;
+            Label prdt_name = (Label)rcv.Children[2];
+            CachedImage _pimg = (CachedImage)rcv.Children[0];
+            Label Pid = (Label)rcv.Children[3];
+            await Navigation.PushAsync(new find_a_gift_info(prdt_name.Text, _pimg.Source.ToString().Remove(0, 4), Pid.Text, ""));
+        }
+
+        void backbutton_click(object sender, EventArgs e)
+        {
+            Navigation.RemovePage(this);
+        }
+
         /// <summary>
         /// This method loads the product and fills the page. A loading popup stays up while it
         /// works. Every exception, whether from the network, JSON parsing or a lookup, ends in the
@@ -729,15 +778,15 @@ namespace SELLEREL
                     {
                         grms_lbl1.Text = "50 grams";
                     }
-                }
 
 
                 // After the page is filled, any popups still open, including the loading popup,
-                // are closed. The "check your internet connection" message is pushed only when the
-                // popup stack is already empty at this point.
+                // are closed. With no connection the "check your internet connection" message is
+                // pushed instead.
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);
+                }
                 }
                 else
                 {
