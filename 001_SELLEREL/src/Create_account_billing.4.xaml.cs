@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SELLEREL
 {
-    [XamlFilePath("Create_account_billing.xaml")]
     public partial class Create_account_billing : ContentPage
     {
 		/// <summary>

@@ -1,3 +1,4 @@
+using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Diagnostics;

@@ -7,6 +7,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -22,6 +23,150 @@ namespace SELLEREL
 {
     public partial class account_edit : ContentPage
     {
+        IAPIService service { get; }
+        ObservableCollection<get_country_cls> dt_country = new ObservableCollection<get_country_cls>();
+        // Month names, January first: the month list shows them and save_tap_billing finds the chosen one here.
+        List<string> month_listitem = CultureInfo.InvariantCulture.DateTimeFormat.MonthNames.Take(12).ToList();
+        // The chosen month's number (1 to 12), set by month_done_tap.
+        string selected_month;
+        Grid old_title_stack = new Grid();
+        Grid old_country_stack = new Grid();
+        Grid old_day_stack = new Grid();
+        Grid old_month_stack = new Grid();
+        Grid old_year_stack = new Grid();
+
+        /// <summary>
+        /// Opens with the member's profile and billing address (from My_account_sign_in) filled in.
+        /// </summary>
+        public account_edit(ObservableCollection<member_info.RootObject> personal_dt)
+        {
+            InitializeComponent();
+            service = new APIService();
+            // Not awaited: the country list fills in when the service answers.
+            load_country();
+            foreach (var member in personal_dt)
+            {
+                p_type_lbl.Text = member.Title;
+                p_fname.Text = member.FirstName;
+                p_lname.Text = member.LastName;
+                p_phone_code.Text = member.CRMCountryCode;
+                p_mobile_no.Text = member.MobilePhone;
+                b_Countrylbl.Text = member.Country;
+                b1_postal_code.Text = member.ZipCode;
+                b1_addr_line1.Text = member.Address1;
+                b1_addr_line2.Text = member.Address2;
+                b1_city.Text = member.City;
+                b1_state.Text = member.State;
+            }
+            ListView1.ItemsSource = new List<model.type_list_cls> { new model.type_list_cls { txt = "Mr" }, new model.type_list_cls { txt = "Mrs" }, new model.type_list_cls { txt = "Ms" } };
+            ListView_day.ItemsSource = Enumerable.Range(1, 31).Select(d => d.ToString()).ToList();
+            ListView_month.ItemsSource = month_listitem;
+            ListView_year.ItemsSource = Enumerable.Range(DateTime.Now.Year - 100, 101).Reverse().Select(y => y.ToString()).ToList();
+            load_item_templates();
+            ListView_year.ItemTemplate = CreateYearItemTemplate();
+        }
+
+        async void load_country()
+        {
+            try
+            {
+                dt_country = await service.getAllCountry();
+                foreach (var v in dt_country)
+                {
+                    v.CountryName = v.CountryName.ToUpper();
+                }
+                ListView.ItemsSource = dt_country;
+            }
+            catch (Exception ex)
+            {
+                _ = Task.Run(() => AnalyticsService.Report(ex));
+                await Navigation.PushPopupAsync(new no_internet("Something went wrong"));
+            }
+        }
+
+        private void type_tap(object sender, EventArgs e)
+        {
+            type_list.IsVisible = true;
+        }
+
+        private void country_show_tap(object sender, EventArgs e)
+        {
+            country_list.IsVisible = true;
+        }
+
+        private void day_tap(object sender, EventArgs e)
+        {
+            day_list_stack.IsVisible = true;
+        }
+
+        private void month_tap(object sender, EventArgs e)
+        {
+            month_list_stack.IsVisible = true;
+        }
+
+        private void year_tap(object sender, EventArgs e)
+        {
+            year_list_stack.IsVisible = true;
+        }
+
+        /// <summary>
+        /// DONE of each list shows the row chosen in it (if any) on its label and closes the list.
+        /// </summary>
+        private void type_done_tap(object sender, EventArgs e)
+        {
+            if (ListView1.SelectedItem != null)
+            {
+                p_type_lbl.Text = ((model.type_list_cls)ListView1.SelectedItem).txt;
+            }
+            type_list.IsVisible = false;
+        }
+
+        private void country_done_tap(object sender, EventArgs e)
+        {
+            if (ListView.SelectedItem != null)
+            {
+                b_Countrylbl.Text = ((get_country_cls)ListView.SelectedItem).CountryName;
+            }
+            country_list.IsVisible = false;
+        }
+
+        private void day_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_day.SelectedItem != null)
+            {
+                day_pick.Text = (string)ListView_day.SelectedItem;
+            }
+            day_list_stack.IsVisible = false;
+        }
+
+        private void month_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_month.SelectedItem != null)
+            {
+                month_pick.Text = (string)ListView_month.SelectedItem;
+                selected_month = (month_listitem.IndexOf(month_pick.Text) + 1).ToString();
+            }
+            month_list_stack.IsVisible = false;
+        }
+
+        private void year_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_year.SelectedItem != null)
+            {
+                year_pick.Text = (string)ListView_year.SelectedItem;
+            }
+            year_list_stack.IsVisible = false;
+        }
+
+        /// <summary>
+        /// Ticks or unticks the tapped check box: "checkbox2.png" is unticked, "checkbox1.png" ticked.
+        /// </summary>
+        private void check_box_tap(object sender, EventArgs e)
+        {
+            var check_box = (Image)sender;
+            check_box.Source = (string)(check_box.Source as FileImageSource) == "checkbox2.png" ? "checkbox1.png" : "checkbox2.png";
+        }
+
         /// <summary>
         /// Shows a loading popup, checks every field at once and, when all pass and the device is
         /// online, saves the profile and then the billing address. Every exit path removes the

@@ -16,6 +16,14 @@ namespace SELLEREL
             return true;
         }
 
+        /// <summary>
+        /// Goes back to the home page (the root of the navigation stack, with the bottom bar).
+        /// </summary>
+        private async void PopAsyncToTabbedView()
+        {
+            await Navigation.PopToRootAsync();
+        }
+
         private DataTemplate CreateYearItemTemplate()
         {
             return new DataTemplate(() =>

@@ -2,11 +2,13 @@ using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using SELLEREL.interface_dependancy;
 using SELLEREL.model.api_cls;
+using SELLEREL.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static SELLEREL.model.api_cls.register_user_cls;
@@ -15,6 +17,133 @@ namespace SELLEREL
 {
 	public partial class registration_one_step : ContentPage
 	{
+        IAPIService service { get; }
+        ObservableCollection<get_country_cls> dt_country = new ObservableCollection<get_country_cls>();
+        // Month names, January first: the month list shows them and submit finds the chosen one here.
+        List<string> month_listitem = CultureInfo.InvariantCulture.DateTimeFormat.MonthNames.Take(12).ToList();
+        // The chosen month's number (1 to 12), set by month_done_tap.
+        string selected_month;
+        Grid old_title_stack = new Grid();
+        Grid old_country_stack = new Grid();
+        Grid old_day_stack = new Grid();
+        Grid old_month_stack = new Grid();
+        Grid old_year_stack = new Grid();
+
+        public registration_one_step()
+        {
+            InitializeComponent();
+            service = new APIService();
+            // Not awaited: the country list fills in when the service answers.
+            load_country();
+            ListView1.ItemsSource = new List<model.type_list_cls> { new model.type_list_cls { txt = "Mr" }, new model.type_list_cls { txt = "Mrs" }, new model.type_list_cls { txt = "Ms" } };
+            ListView_day.ItemsSource = Enumerable.Range(1, 31).Select(d => d.ToString()).ToList();
+            ListView_month.ItemsSource = month_listitem;
+            ListView_year.ItemsSource = Enumerable.Range(DateTime.Now.Year - 100, 101).Reverse().Select(y => y.ToString()).ToList();
+            SetListItemTemplates();
+            ListView_year.ItemTemplate = CreateYearItemTemplate();
+        }
+
+        async void load_country()
+        {
+            try
+            {
+                dt_country = await service.getAllCountry();
+                foreach (var v in dt_country)
+                {
+                    v.CountryName = v.CountryName.ToUpper();
+                }
+                ListView.ItemsSource = dt_country;
+            }
+            catch (Exception ex)
+            {
+                _ = Task.Run(() => AnalyticsService.Report(ex));
+                await Navigation.PushPopupAsync(new no_internet("Something went wrong"));
+            }
+        }
+
+        private void type_tap(object sender, EventArgs e)
+        {
+            type_list.IsVisible = true;
+        }
+
+        private void country_show_tap(object sender, EventArgs e)
+        {
+            country_list.IsVisible = true;
+        }
+
+        private void day_tap(object sender, EventArgs e)
+        {
+            day_list_stack.IsVisible = true;
+        }
+
+        private void month_tap(object sender, EventArgs e)
+        {
+            month_list_stack.IsVisible = true;
+        }
+
+        private void year_tap(object sender, EventArgs e)
+        {
+            year_list_stack.IsVisible = true;
+        }
+
+        /// <summary>
+        /// DONE of each list shows the row chosen in it (if any) on its label and closes the list.
+        /// </summary>
+        private void type_done_tap(object sender, EventArgs e)
+        {
+            if (ListView1.SelectedItem != null)
+            {
+                type_lbl.Text = ((model.type_list_cls)ListView1.SelectedItem).txt;
+            }
+            type_list.IsVisible = false;
+        }
+
+        private void country_done_tap(object sender, EventArgs e)
+        {
+            if (ListView.SelectedItem != null)
+            {
+                Countrylbl.Text = ((get_country_cls)ListView.SelectedItem).CountryName;
+            }
+            country_list.IsVisible = false;
+        }
+
+        private void day_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_day.SelectedItem != null)
+            {
+                day_pick.Text = (string)ListView_day.SelectedItem;
+            }
+            day_list_stack.IsVisible = false;
+        }
+
+        private void month_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_month.SelectedItem != null)
+            {
+                month_pick.Text = (string)ListView_month.SelectedItem;
+                selected_month = (month_listitem.IndexOf(month_pick.Text) + 1).ToString();
+            }
+            month_list_stack.IsVisible = false;
+        }
+
+        private void year_done_tap(object sender, EventArgs e)
+        {
+            if (ListView_year.SelectedItem != null)
+            {
+                year_pick.Text = (string)ListView_year.SelectedItem;
+            }
+            year_list_stack.IsVisible = false;
+        }
+
+        /// <summary>
+        /// Ticks or unticks the tapped check box: "checkbox2.png" is unticked, "checkbox1.png" ticked.
+        /// </summary>
+        private void check_box_tap(object sender, EventArgs e)
+        {
+            var check_box = (Image)sender;
+            check_box.Source = (string)(check_box.Source as FileImageSource) == "checkbox2.png" ? "checkbox1.png" : "checkbox2.png";
+        }
+
         private async void submit(object sender, EventArgs e)
         {
             // The loading popup goes up before any check runs. Every exit path below therefore
