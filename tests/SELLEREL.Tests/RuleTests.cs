@@ -7,8 +7,8 @@ namespace SELLEREL.Tests
     public class RuleTests
     {
         [Theory]
-        [InlineData("email", "member@tea.test", "success")]
-        [InlineData("email", "member@tea", "error")]
+        [InlineData("email", "member@tea.com.sg", "success")]
+        [InlineData("email", "member@tea.shop", "error")]
         [InlineData("phone", "6591234567", "success")]
         [InlineData("phone", "91234", "error")]
         [InlineData("email", null, "error")]
