@@ -21,10 +21,11 @@ namespace SELLEREL.Host
             App.Api = api.EndsWith("/") ? api : api + "/";
             App.Portal = App.Api.TrimEnd('/');
 
-            // The app keeps its SQLite file and its written pages in the personal folder, preferences beside them.
-            Directory.CreateDirectory(dataFolder);
+            // The app keeps its SQLite file and its written pages in the documents folder, preferences beside it.
             Environment.SetEnvironmentVariable("SELLEREL_DATA", dataFolder);
             Environment.SetEnvironmentVariable("HOME", dataFolder);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dataFolder);
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify));
             Phone.DataFolder = dataFolder;
             Phone.Init();
             App.ScreenWidth = 411;
