@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using Platform;
+using Rg.Plugins.Popup.Services;
+using SELLEREL.Host;
+using Server;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SELLEREL.Tests
+{
+    /// <summary>
+    /// The app as a user meets it: the shop-server stand-in in-process on a free loopback port, host's setup
+    /// with a fresh data folder, and the text screen to tap and type on.
+    /// </summary>
+    public sealed class AppSession
+    {
+        static readonly object gate = new object();
+        static string api;
+
+        public TextScreen Screen { get; private set; }
+        public string Last { get; private set; }
+
+        public static string Api
+        {
+            get
+            {
+                lock (gate)
+                {
+                    if (api == null)
+                    {
+                        var port = FreePort();
+                        ShopServer.Start("http://127.0.0.1:" + port);
+                        api = "http://127.0.0.1:" + port + "/";
+                    }
+                    return api;
+                }
+            }
+        }
+
+        /// <summary>Starts the app afresh and returns its first screen.</summary>
+        public static AppSession Start()
+        {
+            var session = new AppSession();
+            var folder = Path.Combine(Path.GetTempPath(), "selle-test-" + Guid.NewGuid().ToString("N"));
+            var server = Api;
+            if (Phone.Loop != null)
+                Phone.Loop.Invoke(() => PopupNavigation.Instance.PopAllAsync(false).Wait());
+            Program.Setup(server, folder);
+            session.Screen = new TextScreen();
+            session.Last = session.Screen.Start();
+            return session;
+        }
+
+        public string Run(string command) => Last = Screen.Run(command);
+
+        /// <summary>Taps the touchable element that shows the text.</summary>
+        public string Tap(string text) => Run("tap " + NumberOf(text));
+
+        /// <summary>Types into the entry whose placeholder or text shows the label.</summary>
+        public string Type(string label, string value) => Run("type " + NumberOf(label) + " " + value);
+
+        public int NumberOf(string text)
+        {
+            var n = Screen.NumberOf(text);
+            Assert.True(n > 0, "no touchable \"" + text + "\" on the screen:\n" + Last);
+            return n;
+        }
+
+        static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
