@@ -104,7 +104,7 @@ namespace Platform
             int line = lines.FindIndex(l => l.Contains(text));
             if (line < 0)
                 return 0;
-            var block = blocks.Where(b => b.first <= line && b.last >= line).OrderBy(b => b.first).LastOrDefault();
+            var block = blocks.Where(b => b.first <= line && b.last >= line).OrderBy(b => b.first).ThenBy(b => b.number).LastOrDefault();
             return block.number;
         }
 

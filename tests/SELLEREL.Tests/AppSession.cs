@@ -62,6 +62,19 @@ namespace SELLEREL.Tests
         /// <summary>Types into the entry whose placeholder or text shows the label.</summary>
         public string Type(string label, string value) => Run("type " + NumberOf(label) + " " + value);
 
+        /// <summary>A seeded member of the shop server (stubs/Server/data), password Tea12345.</summary>
+        public const string Member = "jane.tan@example.com", Password = "Tea12345";
+
+        /// <summary>Signs in from the home page as a user does: FIND A TEA, ACCOUNT, email, password, SIGN IN.</summary>
+        public string SignIn(string email = Member, string password = Password)
+        {
+            Tap("find-a-tea.jpg");
+            Tap("ACCOUNT");
+            Type("Email Address", email);
+            Type("Password", password);
+            return Tap("SIGN IN");
+        }
+
         public int NumberOf(string text)
         {
             var n = Screen.NumberOf(text);

@@ -11,5 +11,13 @@ namespace SELLEREL.Tests
             var app = AppSession.Start();
             Assert.Contains("find-a-tea.jpg", app.Last);
         }
+
+        [Fact]
+        public void Account_opens_my_account_once_signed_in()
+        {
+            var app = AppSession.Start();
+            app.SignIn();
+            Assert.Contains("== My_account_sign_in", app.Last);
+        }
     }
 }
