@@ -69,7 +69,8 @@ namespace Xamarin.Essentials
     {
         public static Task OpenAsync(Uri uri)
         {
-            Console.WriteLine("open: " + uri);
+            // As on a phone, the platform opens it (Forms' OpenUriAction: the text screen prints "open: <uri>").
+            Xamarin.Forms.Device.OpenUri(uri);
             return Task.CompletedTask;
         }
     }
