@@ -84,6 +84,7 @@ namespace SELLEREL.Tests
             Assert.Contains("Please sign in to purchase products.", app.Last);
             Assert.Contains("== Find_a_Tea", app.Tap("close5.png"));
             Assert.Contains("== Mainpage3", app.Tap("HOME"));
+            Assert.DoesNotContain("bg_loading.png", app.Last);   // Mainpage3(false): no splash
         }
 
         [Fact]
@@ -118,6 +119,35 @@ namespace SELLEREL.Tests
             {
                 lock (store.Lock)
                     store.CartOf(store.MemberByEmail(email), true).Lines.RemoveAll(l => mine.Contains(l));
+            }
+        }
+
+        [Fact]
+        public void An_expired_token_is_refreshed_on_the_next_request()
+        {
+            var store = Store();
+            var lifetime = store.TokenLifetimeSeconds;
+            store.TokenLifetimeSeconds = 1;
+            try
+            {
+                var app = AppSession.Start();
+                app.SignIn();
+                Token first;
+                lock (store.Lock)
+                    first = store.Tokens.Last(t => t.Email == AppSession.Member);
+                app.Run("wait 2.5");
+                app.Run("back");
+                app.Tap("find-a-tea.jpg");   // the bottom bar asks for the bag with the stored token
+                lock (store.Lock)
+                {
+                    Assert.DoesNotContain(first, store.Tokens);
+                    Assert.Contains(store.Tokens, t => t.Email == AppSession.Member && t.Issued > first.Issued);
+                }
+                Assert.Contains("== order_summary", app.Tap("CHECK OUT"));
+            }
+            finally
+            {
+                store.TokenLifetimeSeconds = lifetime;
             }
         }
 
