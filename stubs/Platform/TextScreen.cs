@@ -569,11 +569,18 @@ namespace Platform
 
         static string Position(Position p) => p.Latitude.ToString("0.#####", CultureInfo.InvariantCulture) + ", " + p.Longitude.ToString("0.#####", CultureInfo.InvariantCulture);
 
+        /// <summary>The text an HTML label shows, as a phone renders it: tags dropped, a line for each break or paragraph.</summary>
+        static string Html(string html) => string.Join("\n", System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(
+                System.Text.RegularExpressions.Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</div>|</li>|</h\d>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase), "<[^>]*>", ""))
+            .Split('\n').Select(l => l.Trim()).Where(l => l != ""));
+
         /// <summary>One line for a plain element ("" when it shows nothing), or null for one made of others.</summary>
         static string Describe(Element e)
         {
             switch (e)
             {
+                case Label html when html.TextType == TextType.Html && html.FormattedText == null:
+                    return Html(html.Text);
                 case Label label:
                     return label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text ?? "";
                 case Button button:
