@@ -132,6 +132,14 @@ namespace SELLEREL.Tests
             Assert.DoesNotContain("CHECK OUT", app.Last);
             app.Tap("Back to top");
             Assert.Contains("list: 9 rows", app.Last);
+
+            // A search pages the same way: 23 matches, four pages of 6, the 20 rows shown bring all four.
+            app.Tap("search.png");
+            app.Type("Quick Search...", "tea");
+            Assert.Contains("list: 23 rows, 1-20 shown", app.Last);
+            Assert.DoesNotContain("Tea Macarons Box", app.Last);
+            app.Run("more " + app.NumberOf("list: 23 rows"));
+            Assert.Contains("Tea Macarons Box", app.Last);
         }
 
         [Fact]
@@ -165,6 +173,16 @@ namespace SELLEREL.Tests
             Assert.Contains("== popup Favourite_no_account_popup", app.Last);
             app.Run("back");
             app.Tap("shoppinglist.png");
+            Assert.Contains("== popup no_account", app.Last);
+
+            app.Run("back");
+            app.Tap("Imperial Earl Grey");
+            app.Tap("favourite.png");
+            Assert.Contains("== popup Favourite_no_account_popup", app.Last);
+            app.Run("back");
+            app.Tap("shoppinglist.png");
+            Pick(app, "50g");
+            app.Tap("DONE");
             Assert.Contains("== popup no_account", app.Last);
         }
 
