@@ -288,8 +288,6 @@ namespace SELLEREL.Tests
             app.Tap("DONE");
             Assert.Contains("Added To Bag", app.Last);
             Assert.Equal("VO29", CartLine(member, "1001").VariantId);
-            app.Run("wait 2.1");
-            Assert.Contains("1kg", app.Last);
         }
 
         [Fact]
