@@ -36,6 +36,9 @@ namespace SELLEREL.Host
             DependencyService.Register<IBaseUrl, BaseUrlDesktop>();
             DependencyService.Register<IShare, ShareDesktop>();
             DependencyService.Register<IFirebaseAnalyticsService, FirebaseAnalyticsDesktop>();
+            // The video renderer's part: the screen shows the player's source and whether it plays.
+            TextScreen.RegisterPrinter<FormsVideoLibrary.VideoPlayer>(v => "video: " + ((v.Source as FormsVideoLibrary.UriVideoSource)?.Uri
+                ?? (v.Source as FormsVideoLibrary.ResourceVideoSource)?.Path ?? "-") + (v.Status == FormsVideoLibrary.VideoStatus.Playing ? " playing" : " not playing"));
 
             return Phone.Loop.Invoke(() =>
             {

@@ -209,6 +209,8 @@ namespace SELLEREL
         protected override void OnAppearing()
         {
             Page_Appearing();
+            // Listens while shown: a sign-in from this page's popups reloads the list.
+            MessagingCenter.Subscribe<App>(Application.Current as App, "RefreshTeaTableSubCategory", sender => Page_Appearing());
             base.OnAppearing();
         }
         protected override void OnDisappearing()
