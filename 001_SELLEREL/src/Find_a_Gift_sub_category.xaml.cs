@@ -179,12 +179,15 @@ namespace SELLEREL
         protected override void OnAppearing()
         {
             Page_Appearing();
+            // Listens while shown: a sign-in from this page's popups reloads the list.
+            MessagingCenter.Subscribe<App>(Application.Current as App, "RefreshFindAGiftSubCategory", sender => Page_Appearing());
             base.OnAppearing();
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<App>(Application.Current as App, "RefreshFindAGiftSubCategory");
         }
 
         /// <summary>

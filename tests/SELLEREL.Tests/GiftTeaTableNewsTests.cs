@@ -163,6 +163,31 @@ namespace SELLEREL.Tests
         }
 
         [Fact]
+        public void Gift_list_row_asks_a_guest_to_sign_in_then_shows_the_members_favourites_and_adds_to_bag()
+        {
+            var app = AppSession.Start();
+            Forget(Sam, "5003");
+            lock (ShopServer.Store.Lock)
+                ShopServer.Store.MemberByEmail(Sam).Wishlist.Add(new WishItem { ProductId = "5003" });
+            app.Tap("find-a-gift.jpg");
+            app.Tap("gifts/gourmet.jpg");
+            Assert.Contains("favourite.png", Icon(app, "Tea Macarons Box", "favourite"));
+
+            TapIcon(app, "Tea Macarons Box", "shoppinglist.png");
+            Assert.Contains("Please sign in to purchase products.", app.Last);
+            app.Type("Email Address", Sam);
+            app.Type("Password", AppSession.Password);
+            app.Tap("SIGN IN");
+            Assert.Contains("favourite2.png", Icon(app, "Tea Macarons Box", "favourite"));
+
+            TapIcon(app, "Tea Macarons Box", "shoppinglist.png");
+            app.Run("tap " + Row(app, "1"));
+            app.Tap("DONE");
+            Assert.Contains("Added To Bag", app.Last);
+            Assert.Contains(Bag(Sam), l => l.ProductId == "5003" && l.Quantity == 1);
+        }
+
+        [Fact]
         public void For_the_tea_table_opens_groups_and_the_dynamic_tile_its_page()
         {
             var app = AppSession.Start();
