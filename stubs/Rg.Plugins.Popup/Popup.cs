@@ -79,7 +79,10 @@ namespace Rg.Plugins.Popup.Services
         public Task RemovePageAsync(PopupPage page, bool animate = true)
         {
             if (stack.Remove(page))
+            {
                 page.SendDisappearing();
+                page.Parent = null;   // as the Android platform does: a removed popup no longer navigates the main page
+            }
             return Task.CompletedTask;
         }
     }

@@ -1,0 +1,346 @@
+using System;
+using System.Linq;
+using Server;
+using Xunit;
+
+namespace SELLEREL.Tests
+{
+    /// <summary>The account (issue 6): sign in and out, register, forgot and change password, my account, profile,
+    /// shipping addresses and the loyalty page.</summary>
+    public class AccountTests
+    {
+        /// <summary>A member of its own for a test that changes it (a copy of the seeded Classic member, no addresses).</summary>
+        static string NewMember()
+        {
+            _ = AppSession.Api;
+            var email = "m" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            lock (ShopServer.Store.Lock)
+                ShopServer.Store.Members.Add(new Member
+                {
+                    Email = email, Password = AppSession.Password, Title = "Mr", FirstName = "Ken", LastName = "Ong", Address1 = "3 Main Street",
+                    City = "Singapore", Country = "Singapore", ZipCode = "111111", CRMCountryCode = "65", MobilePhone = "81112222",
+                    CustomerNumber = ShopServer.Store.NewCustomerNumber(), MemberType = "Classic"
+                });
+            return email;
+        }
+
+        static AppSession SignedIn(string email = AppSession.Member, string password = AppSession.Password)
+        {
+            var app = AppSession.Start();
+            app.SignIn(email, password);
+            Assert.True(app.Last.Contains("== My_account_sign_in"), app.Last);
+            return app;
+        }
+
+        /// <summary>Opens the list behind the label, taps the row and its DONE.</summary>
+        static void Pick(AppSession app, string label, string row)
+        {
+            app.Tap(label);
+            app.Tap(row);
+            app.Tap("DONE");
+        }
+
+        /// <summary>The number of the first touchable image after the anchor text (e.g. an address card's EDIT).</summary>
+        static string ButtonAfter(AppSession app, string anchor, string image)
+        {
+            var at = app.Last.IndexOf(anchor, StringComparison.Ordinal);
+            Assert.True(at >= 0, app.Last);
+            var m = System.Text.RegularExpressions.Regex.Match(app.Last.Substring(at), @"\[(\d+)\] image: " + image);
+            return m.Groups[1].Value;
+        }
+
+        [Fact]
+        public void Sign_in_shows_my_account()
+        {
+            var app = SignedIn();
+            Assert.Contains("WELCOME, Ms. Jane Tan", app.Last);
+            app.Tap("arrow_back.png");
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            Assert.Contains("== My_account_sign_in", app.Last);
+        }
+
+        [Fact]
+        public void Sign_in_is_refused_with_empty_fields_or_a_wrong_password()
+        {
+            var app = AppSession.Start();
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            app.Tap("SIGN IN");
+            Assert.Contains("Please enter Email Address and Password", app.Last);
+            app.Tap("close5.png");
+            app.Type("Email Address", AppSession.Member);
+            app.Type("Password", "Wrong123");
+            app.Tap("SIGN IN");
+            Assert.Contains("Invalid Email Address or Password", app.Last);
+        }
+
+        [Fact]
+        public void Guest_signs_in_from_the_checkout_popup()
+        {
+            var app = AppSession.Start();
+            app.Tap("find-a-tea.jpg");
+            app.Tap("CHECK OUT");
+            Assert.Contains("== popup no_account", app.Last);
+            app.Type("Email Address", AppSession.Member);
+            app.Type("Password", AppSession.Password);
+            app.Tap("SIGN IN");
+            Assert.DoesNotContain("== popup", app.Last);
+            app.Tap("ACCOUNT");
+            Assert.Contains("WELCOME, Ms. Jane Tan", app.Last);
+        }
+
+        [Fact]
+        public void Guest_signs_in_from_the_favourites_popup()
+        {
+            var app = AppSession.Start();
+            app.Tap("favourites.jpg");
+            Assert.Contains("== popup Favourite_no_account_popup", app.Last);
+            app.Type("Email Address", AppSession.Member);
+            app.Type("Password", AppSession.Password);
+            app.Tap("SIGN IN");
+            Assert.DoesNotContain("Invalid Email Address", app.Last);
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            Assert.Contains("WELCOME, Ms. Jane Tan", app.Last);
+        }
+
+        [Fact]
+        public void Sign_out_returns_home_as_a_guest()
+        {
+            var app = SignedIn();
+            app.Tap("LOGOUT");
+            Assert.Contains("== Mainpage3", app.Last);
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            Assert.Contains("== My_account ==", app.Last);
+        }
+
+        [Fact]
+        public void My_account_shows_profile_addresses_and_orders()
+        {
+            var app = SignedIn();
+            foreach (var text in new[] { "jane.tan@example.com", "10 Orchard Road #05-01", "SINGAPORE 238826", "TEL : +65 91234567",
+                "Shipping Address (1 of 2)", "Office", "1 Raffles Place", "Mrs. Mei Tan", "TEL : +60 123456789", "ORDER10001", "Mar 15, 2024" })
+                Assert.Contains(text, app.Last);
+        }
+
+        [Fact]
+        public void Register_then_sign_in()
+        {
+            var email = "new" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var app = AppSession.Start();
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            app.Tap("REGISTER NOW");
+            Assert.Contains("== registration_one_step", app.Last);
+            Pick(app, "TITLE*", "Mrs");
+            app.Type("First Name*", "Lina");
+            app.Type("Last Name*", "Koh");
+            app.Type("Email Address*", email);
+            app.Type("Password*", "Green123");
+            app.Type("Confirm Password*", "Green123");
+            Pick(app, "COUNTRY OF RESIDENCE*", "MALAYSIA");
+            app.Type("Postal Code*", "50450");
+            app.Type("Address Line 1*", "8 Jalan Bukit");
+            app.Type("City*", "Kuala Lumpur");
+            app.Type("CTY Code*", "60");
+            app.Type("Mobile Number*", "122223333");
+            app.Tap("checkbox2.png");
+            app.Tap("SUBMIT");
+            Assert.Contains("Thank you for your registration.", app.Last);
+            var m = ShopServer.Store.MemberByEmail(email);
+            Assert.Equal("Malaysia", m.Country);
+            Assert.Equal("Mrs", m.Title);
+
+            app = SignedIn(email, "Green123");
+            Assert.Contains("WELCOME, Mrs. Lina Koh", app.Last);
+        }
+
+        [Fact]
+        public void Register_checks_the_password_first_then_every_other_field_then_the_email()
+        {
+            var app = AppSession.Start();
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            app.Tap("REGISTER NOW");
+            foreach (var (password, message) in new[] { ("", "Please fill in Password"), ("abc12", "Password should be more than 6 characters"),
+                ("abcdefgh", "Password should contain Alphabets and Numbers") })
+            {
+                app.Type("Password*", password);
+                app.Tap("SUBMIT");
+                Assert.Contains(message, app.Last);
+                app.Tap("close5.png");
+            }
+            app.Type("Password*", "Green123");
+            app.Tap("SUBMIT");
+            Assert.Contains("== popup registration_one_step_error_popup", app.Last);
+            foreach (var text in new[] { "Please fill in Title", "Please fill in First Name", "Please fill in Email Address",
+                "Confirm password and password is not matching", "Please Select Country of Residence", "You must agree to Terms and Condition" })
+                Assert.Contains(text, app.Last);
+            app.Tap("close5.png");
+
+            Pick(app, "TITLE*", "Ms");
+            app.Type("First Name*", "Jane");
+            app.Type("Last Name*", "Tan");
+            app.Type("Email Address*", AppSession.Member);
+            app.Type("Confirm Password*", "Green123");
+            Pick(app, "COUNTRY OF RESIDENCE*", "SINGAPORE");
+            app.Type("Postal Code*", "238826");
+            app.Type("Address Line 1*", "10 Orchard Road");
+            app.Type("City*", "Singapore");
+            app.Type("CTY Code*", "65");
+            app.Type("Mobile Number*", "91234567");
+            app.Tap("checkbox2.png");
+            app.Tap("SUBMIT");
+            Assert.Contains("This email already exist", app.Last);
+        }
+
+        [Fact]
+        public void Forgot_password_mails_a_known_member_only()
+        {
+            var app = AppSession.Start();
+            app.Tap("find-a-tea.jpg");
+            app.Tap("ACCOUNT");
+            app.Tap("FORGET PASSWORD?");
+            app.Type("Email Address*", "nobody@example.com");
+            app.Tap("CONFIRM");
+            Assert.Contains("Invalid Email Address", app.Last);
+            app.Tap("close5.png");
+            app.Type("Email Address*", AppSession.Member);
+            app.Tap("CONFIRM");
+            Assert.Contains("An email has been sent to reset your password.", app.Last);
+            Assert.Contains(ShopServer.Store.SentMails, m => m.To == AppSession.Member);
+        }
+
+        [Fact]
+        public void Change_password_then_sign_in_with_the_new_one()
+        {
+            var email = NewMember();
+            var app = SignedIn(email);
+            app.Tap("EDIT");
+            app.Type("Old Password", AppSession.Password);
+            app.Type("New Password", "Oolong77");
+            app.Type("Confirm Password", "Oolong77");
+            app.Tap("SAVE PASSWORD");
+            Assert.Equal("Oolong77", ShopServer.Store.MemberByEmail(email).Password);
+            Assert.Contains("== My_account_sign_in", app.Last);
+
+            app = AppSession.Start();
+            app.SignIn(email, "Oolong77");
+            Assert.Contains("WELCOME, Mr. Ken Ong", app.Last);
+        }
+
+        [Fact]
+        public void Change_password_rules_in_order()
+        {
+            var app = SignedIn(NewMember());
+            app.Tap("EDIT");
+            // Each step types one field more (the others keep what was typed) and gets the next rule's message.
+            var steps = new[]
+            {
+                ("", "", "Please enter old password"),
+                ("Old Password", AppSession.Password, "Please enter a new password"),
+                ("New Password", "abc1", "Password should be more than 6 characters"),
+                ("New Password", "abcdefgh", "Password should contain Alphabets and Numbers"),
+                ("New Password", AppSession.Password, "Please enter confirm password"),
+                ("Confirm Password", "Oolong78", "New password does not match"),
+                ("Confirm Password", AppSession.Password, "New password can not be same."),
+            };
+            foreach (var (field, value, message) in steps)
+            {
+                if (field != "")
+                    app.Type(field, value);
+                app.Tap("SAVE PASSWORD");
+                Assert.Contains(message, app.Last);
+                app.Tap("close5.png");
+            }
+            app.Type("Old Password", "Black123");
+            app.Type("New Password", "Oolong78");
+            app.Type("Confirm Password", "Oolong78");
+            app.Tap("SAVE PASSWORD");
+            Assert.Contains("Old password is wrong", app.Last);
+        }
+
+        [Fact]
+        public void Edit_profile_and_billing_address_shows_the_new_values()
+        {
+            var email = NewMember();
+            var app = SignedIn(email);
+            app.Tap("EDIT");
+            Assert.Contains("== account_edit", app.Last);
+            Pick(app, "Mr", "Mrs");
+            app.Type("First Name*", "Kim");
+            app.Type("Mobile Number*", "87776666");
+            Pick(app, "Singapore", "HONG KONG");
+            app.Type("Address Line 1*", "9 Queen's Road");
+            app.Type("City*", "Hong Kong");
+            app.Tap("SAVE");
+            Assert.Contains("== My_account_sign_in", app.Last);
+            foreach (var text in new[] { "WELCOME, Mrs. Kim Ong", "9 Queen's Road", "HONG KONG", "TEL : +65 87776666" })
+                Assert.Contains(text, app.Last);
+        }
+
+        [Fact]
+        public void Edit_profile_lists_the_empty_fields()
+        {
+            var app = SignedIn(NewMember());
+            app.Tap("EDIT");
+            app.Type("First Name*", "");
+            app.Type("Postal Code*", "");
+            app.Tap("SAVE");
+            Assert.Contains("Please fill in First Name", app.Last);
+            Assert.Contains("Please fill in Postal Code", app.Last);
+        }
+
+        [Fact]
+        public void Shipping_addresses_add_edit_and_delete()
+        {
+            var email = NewMember();
+            var app = SignedIn(email);
+            app.Tap("ADD ANOTHER SHIPPING ADDRESS");
+            app.Type("Address Title", "Home");
+            Pick(app, "TITLE*", "Ms");
+            app.Type("First Name*", "Ann");
+            app.Type("Last Name*", "Ong");
+            Pick(app, "COUNTRY*", "JAPAN");
+            app.Type("Postal Code*", "1000001");
+            app.Type("Address Line 1*", "1 Chiyoda");
+            app.Type("City*", "Tokyo");
+            app.Type("Mobile Number*", "9012345678");
+            app.Tap("SAVE");
+            Assert.Contains("Shipping Address (1 of 1)", app.Last);
+            Assert.Contains("MS. Ann Ong", app.Last);
+            Assert.Contains("TEL : +81 9012345678", app.Last);
+
+            app.Run("tap " + ButtonAfter(app, "Shipping Address (1 of 1)", "button2.png"));
+            Assert.Contains("EDIT SHIPPING ADDRESS", app.Last);
+            app.Type("1 Chiyoda", "2 Chiyoda");
+            app.Tap("SAVE");
+            Assert.Contains("2 Chiyoda", app.Last);
+
+            app.Tap("trash.png");
+            Assert.DoesNotContain("Shipping Address (1 of 1)", app.Last);
+            Assert.Empty(ShopServer.Store.MemberByEmail(email).Addresses);
+        }
+
+        [Fact]
+        public void Shipping_address_lists_the_empty_fields()
+        {
+            var app = SignedIn(NewMember());
+            app.Tap("ADD ANOTHER SHIPPING ADDRESS");
+            app.Tap("SAVE");
+            foreach (var text in new[] { "Please fill in Title", "Please fill in First Name", "Please Select Country", "Please fill in Mobile Number" })
+                Assert.Contains(text, app.Last);
+        }
+
+        [Fact]
+        public void Loyalty_page_shows_the_gold_card_and_rewards()
+        {
+            var app = SignedIn();
+            app.Tap("MyBELVEVO");
+            foreach (var text in new[] { "a_gold.png", "S$10 Birthday Reward", "C100001", "GOLD", "Free gift wrapping" })
+                Assert.Contains(text, app.Last);
+        }
+    }
+}
