@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Server;
 using Xunit;
 
@@ -9,7 +10,7 @@ namespace SELLEREL.Tests
     /// shipping addresses and the loyalty page.</summary>
     public class AccountTests
     {
-        /// <summary>A member of its own for a test that changes it (a copy of the seeded Classic member, no addresses).</summary>
+        /// <summary>A Classic member of its own (no addresses, no loyalty page) for a test that changes it.</summary>
         static string NewMember()
         {
             _ = AppSession.Api;
@@ -36,7 +37,10 @@ namespace SELLEREL.Tests
         static void Pick(AppSession app, string label, string row)
         {
             app.Tap(label);
-            app.Tap(row);
+            var m = Regex.Match(app.Last, @"^\s*\[(\d+)\] " + Regex.Escape(row) + @"\s*$",
+                RegexOptions.Multiline);
+            Assert.True(m.Success, "no row " + row + ":\n" + app.Last);
+            app.Run("tap " + m.Groups[1].Value);
             app.Tap("DONE");
         }
 
@@ -45,7 +49,7 @@ namespace SELLEREL.Tests
         {
             var at = app.Last.IndexOf(anchor, StringComparison.Ordinal);
             Assert.True(at >= 0, app.Last);
-            var m = System.Text.RegularExpressions.Regex.Match(app.Last.Substring(at), @"\[(\d+)\] image: " + image);
+            var m = Regex.Match(app.Last.Substring(at), @"\[(\d+)\] image: " + image);
             return m.Groups[1].Value;
         }
 
@@ -58,6 +62,28 @@ namespace SELLEREL.Tests
             app.Tap("find-a-tea.jpg");
             app.Tap("ACCOUNT");
             Assert.Contains("== My_account_sign_in", app.Last);
+        }
+
+        [Fact]
+        public void An_old_token_is_refreshed_before_the_next_request()
+        {
+            var email = NewMember();
+            var lifetime = ShopServer.Store.TokenLifetimeSeconds;
+            ShopServer.Store.TokenLifetimeSeconds = 1;
+            try
+            {
+                var app = SignedIn(email);
+                var first = ShopServer.Store.Tokens.Last(t => t.Email == email).Access;
+                app.Run("wait 2");
+                app.Tap("EDIT");
+                app.Tap("SAVE");
+                Assert.Contains("== My_account_sign_in", app.Last);
+                Assert.NotEqual(first, ShopServer.Store.Tokens.Last(t => t.Email == email).Access);
+            }
+            finally
+            {
+                ShopServer.Store.TokenLifetimeSeconds = lifetime;
+            }
         }
 
         [Fact]
@@ -126,7 +152,7 @@ namespace SELLEREL.Tests
         }
 
         [Fact]
-        public void Register_then_sign_in()
+        public void Register_refuses_a_known_email_then_registers_and_signs_in()
         {
             var email = "new" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             var app = AppSession.Start();
@@ -137,7 +163,7 @@ namespace SELLEREL.Tests
             Pick(app, "TITLE*", "Mrs");
             app.Type("First Name*", "Lina");
             app.Type("Last Name*", "Koh");
-            app.Type("Email Address*", email);
+            app.Type("Email Address*", AppSession.Member);
             app.Type("Password*", "Green123");
             app.Type("Confirm Password*", "Green123");
             Pick(app, "COUNTRY OF RESIDENCE*", "MALAYSIA");
@@ -148,17 +174,24 @@ namespace SELLEREL.Tests
             app.Type("Mobile Number*", "122223333");
             app.Tap("checkbox2.png");
             app.Tap("SUBMIT");
-            Assert.Contains("Thank you for your registration.", app.Last);
+            Assert.Contains("This email already exist", app.Last);
+            app.Tap("close5.png");
+            app.Type("Email Address*", email);
+            app.Tap("SUBMIT");
+            Assert.True(app.Last.Contains("Thank you for your registration."), app.Last);
             var m = ShopServer.Store.MemberByEmail(email);
             Assert.Equal("Malaysia", m.Country);
             Assert.Equal("Mrs", m.Title);
 
-            app = SignedIn(email, "Green123");
+            app.Tap("CLOSE");
+            app.Type("Email Address", email);
+            app.Type("Password", "Green123");
+            app.Tap("SIGN IN");
             Assert.Contains("WELCOME, Mrs. Lina Koh", app.Last);
         }
 
         [Fact]
-        public void Register_checks_the_password_first_then_every_other_field_then_the_email()
+        public void Register_checks_the_password_first_then_lists_every_other_error()
         {
             var app = AppSession.Start();
             app.Tap("find-a-tea.jpg");
@@ -173,27 +206,12 @@ namespace SELLEREL.Tests
                 app.Tap("close5.png");
             }
             app.Type("Password*", "Green123");
+            Pick(app, "MONTH", "March");
             app.Tap("SUBMIT");
             Assert.Contains("== popup registration_one_step_error_popup", app.Last);
-            foreach (var text in new[] { "Please fill in Title", "Please fill in First Name", "Please fill in Email Address",
+            foreach (var text in new[] { "Please fill in Day of Birth", "Please fill in Year of Birth", "Please fill in Title", "Please fill in First Name", "Please fill in Email Address",
                 "Confirm password and password is not matching", "Please Select Country of Residence", "You must agree to Terms and Condition" })
                 Assert.Contains(text, app.Last);
-            app.Tap("close5.png");
-
-            Pick(app, "TITLE*", "Ms");
-            app.Type("First Name*", "Jane");
-            app.Type("Last Name*", "Tan");
-            app.Type("Email Address*", AppSession.Member);
-            app.Type("Confirm Password*", "Green123");
-            Pick(app, "COUNTRY OF RESIDENCE*", "SINGAPORE");
-            app.Type("Postal Code*", "238826");
-            app.Type("Address Line 1*", "10 Orchard Road");
-            app.Type("City*", "Singapore");
-            app.Type("CTY Code*", "65");
-            app.Type("Mobile Number*", "91234567");
-            app.Tap("checkbox2.png");
-            app.Tap("SUBMIT");
-            Assert.Contains("This email already exist", app.Last);
         }
 
         [Fact]
@@ -231,22 +249,10 @@ namespace SELLEREL.Tests
             Assert.Contains("WELCOME, Mr. Ken Ong", app.Last);
         }
 
-        [Fact]
-        public void Change_password_rules_in_order()
+        /// <summary>Types each (field, value) in turn (the other fields keep what was typed), taps SAVE PASSWORD and
+        /// expects the message of the next rule.</summary>
+        static void PasswordSteps(AppSession app, params (string field, string value, string message)[] steps)
         {
-            var app = SignedIn(NewMember());
-            app.Tap("EDIT");
-            // Each step types one field more (the others keep what was typed) and gets the next rule's message.
-            var steps = new[]
-            {
-                ("", "", "Please enter old password"),
-                ("Old Password", AppSession.Password, "Please enter a new password"),
-                ("New Password", "abc1", "Password should be more than 6 characters"),
-                ("New Password", "abcdefgh", "Password should contain Alphabets and Numbers"),
-                ("New Password", AppSession.Password, "Please enter confirm password"),
-                ("Confirm Password", "Oolong78", "New password does not match"),
-                ("Confirm Password", AppSession.Password, "New password can not be same."),
-            };
             foreach (var (field, value, message) in steps)
             {
                 if (field != "")
@@ -255,11 +261,31 @@ namespace SELLEREL.Tests
                 Assert.Contains(message, app.Last);
                 app.Tap("close5.png");
             }
-            app.Type("Old Password", "Black123");
-            app.Type("New Password", "Oolong78");
-            app.Type("Confirm Password", "Oolong78");
-            app.Tap("SAVE PASSWORD");
-            Assert.Contains("Old password is wrong", app.Last);
+        }
+
+        [Fact]
+        public void Change_password_checks_old_and_new_password()
+        {
+            var app = SignedIn(NewMember());
+            app.Tap("EDIT");
+            PasswordSteps(app,
+                ("", "", "Please enter old password"),
+                ("Old Password", AppSession.Password, "Please enter a new password"),
+                ("New Password", "abc1", "Password should be more than 6 characters"),
+                ("New Password", "abcdefgh", "Password should contain Alphabets and Numbers"));
+        }
+
+        [Fact]
+        public void Change_password_checks_confirm_same_and_stored_password()
+        {
+            var app = SignedIn(NewMember());
+            app.Tap("EDIT");
+            app.Type("Old Password", AppSession.Password);
+            PasswordSteps(app,
+                ("New Password", AppSession.Password, "Please enter confirm password"),
+                ("Confirm Password", "Oolong78", "New password does not match"),
+                ("Confirm Password", AppSession.Password, "New password can not be same."),
+                ("Old Password", "Black123", "Old password is wrong"));
         }
 
         [Fact]
