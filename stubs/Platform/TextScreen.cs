@@ -393,10 +393,32 @@ namespace Platform
                 return;
             if (userLink)
             {
+                var landed = Follow(url);
+                if (landed != url)
+                    source = new UrlWebViewSource { Url = url = landed };
                 loaded.AddOrUpdate(web, source);
                 web.Source = source;
             }
             web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
+        }
+
+        static readonly System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        /// <summary>Where a browser lands on following a link: an http(s) page is fetched and its server's redirects
+        /// followed (e.g. a payment form's return URL); any other link, or one that can't be fetched, stays as it is.</summary>
+        static string Follow(string url)
+        {
+            if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                return url;
+            try
+            {
+                using (var reply = browser.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, url)))
+                    return reply.RequestMessage.RequestUri.AbsoluteUri == new Uri(url).AbsoluteUri ? url : reply.RequestMessage.RequestUri.AbsoluteUri;
+            }
+            catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is System.Threading.Tasks.TaskCanceledException || e is UriFormatException)
+            {
+                return url;
+            }
         }
 
         static IEnumerable<Element> Visible(Element e)

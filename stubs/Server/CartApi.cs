@@ -372,12 +372,14 @@ namespace Server
                 return OnCart(c, b, o =>
                 {
                     var country = s.CountryByName(b.S("DeliveryCountry"));
-                    if (country == null || country.AreaID != "1") return Http.Fail("The selected country is not available to be shipped.");
+                    // A bag that must be collected may leave the delivery address empty (the app sends it so).
+                    var collected = s.HavingSelfCollection(o) && b.S("DeliveryCountry").Empty();
+                    if (!collected && (country == null || country.AreaID != "1")) return Http.Fail("The selected country is not available to be shipped.");
                     foreach (var p in b.Properties().Where(p => p.Name.StartsWith("Customer") || p.Name.StartsWith("Delivery")))
                         o.Address[p.Name] = (string)p.Value ?? "";
-                    o.Address["DeliveryCountry"] = country.CountryName;
+                    o.Address["DeliveryCountry"] = country?.CountryName ?? "";
                     var current = s.Method(o);
-                    o.ShippingMethodId = s.AutoMethod(o)?.Id ?? (current != null && current.Countries.Contains(country.CountryCode2) ? current.Id : "");
+                    o.ShippingMethodId = s.AutoMethod(o)?.Id ?? (current != null && current.Countries.Contains(country?.CountryCode2) ? current.Id : "");
                     return Http.Ok();
                 });
             });
