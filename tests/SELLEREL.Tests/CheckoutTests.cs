@@ -226,9 +226,12 @@ namespace SELLEREL.Tests
         {
             var app = AtShipping(NewMember("Singapore", Teas));
             NextSays(app, "Please select Delivery Date");
-            app.Tap("PREFERRED DELIVERY DATE*");
-            var day = Regex.Match(app.Last, @"calendar: (\d{4}-\d\d-\d\d)").Groups[1].Value;
-            app.Run("pick " + app.NumberOf("calendar:") + " " + day);
+            app.Run("pick " + app.NumberOf("date:") + " " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"));   // before the lead time
+            Assert.Contains("No pick up time is available for this date please choose another date", app.Last);
+            app.Tap("close5.png");
+            var day = ShopServer.Store.Delivery.Dates().First().ToString("yyyy-MM-dd");
+            app.Run("pick " + app.NumberOf("date:") + " " + day);
+            Assert.Contains("] " + day, app.Last);
             NextSays(app, "Please select Delivery Time");
         }
 
