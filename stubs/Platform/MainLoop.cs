@@ -61,6 +61,16 @@ namespace Platform
             }
         }
 
+        /// <summary>The app is started afresh, as a new process on a phone: the old app's queued work and timers go.</summary>
+        public void Reset()
+        {
+            lock (gate)
+            {
+                queue.Clear();
+                timers.Clear();
+            }
+        }
+
         /// <summary>Runs the action on the main thread and waits for it; its exception is rethrown here. With a timeout,
         /// a main thread that doesn't get to it in time (blocked, as in a phone's "not responding") throws TimeoutException.</summary>
         public void Invoke(Action action, TimeSpan? timeout = null)

@@ -26,13 +26,17 @@ namespace Platform
         /// <summary>Where Forms keeps its own files (image cache); a folder under the temp folder unless set.</summary>
         public static string DataFolder { get; set; } = Path.Combine(Path.GetTempPath(), "forms-phone");
 
-        /// <summary>What Forms.Init does on the phone; safe to call again (the second call does nothing).</summary>
+        /// <summary>What Forms.Init does on the phone; called again, the app starts afresh on the same loop
+        /// (the old app's queued work and timers are dropped, as when a phone starts the app anew).</summary>
         public static void Init()
         {
             lock (gate)
             {
                 if (Loop != null)
+                {
+                    Loop.Reset();
                     return;
+                }
                 Loop = new MainLoop();
                 Device.PlatformServices = new PlatformServices(Loop);
                 Device.Info = new PhoneInfo();
