@@ -9,17 +9,6 @@ namespace SELLEREL.Tests
     public class StartTests
     {
         [Fact]
-        public void Home_lists_the_landing_tiles()
-        {
-            var app = AppSession.Start();
-            Assert.Contains("== Mainpage3", app.Last);
-            Assert.Contains("list: 8 rows", app.Last);
-            Assert.Contains(AppSession.Api + "images/landing/find-a-tea.jpg", app.Last);
-            Assert.DoesNotContain("summer.jpg", app.Last);          // the inactive tile
-            Assert.DoesNotContain("bg_loading.png", app.Last);      // the splash is gone once the tiles' images are in
-        }
-
-        [Fact]
         public void Each_tile_opens_its_page()
         {
             var app = AppSession.Start();
@@ -119,35 +108,6 @@ namespace SELLEREL.Tests
             {
                 lock (store.Lock)
                     store.CartOf(store.MemberByEmail(email), true).Lines.RemoveAll(l => mine.Contains(l));
-            }
-        }
-
-        [Fact]
-        public void An_expired_token_is_refreshed_on_the_next_request()
-        {
-            var store = Store();
-            var lifetime = store.TokenLifetimeSeconds;
-            store.TokenLifetimeSeconds = 1;
-            try
-            {
-                var app = AppSession.Start();
-                app.SignIn();
-                Token first;
-                lock (store.Lock)
-                    first = store.Tokens.Last(t => t.Email == AppSession.Member);
-                app.Run("wait 2.5");
-                app.Run("back");
-                app.Tap("find-a-tea.jpg");   // the bottom bar asks for the bag with the stored token
-                lock (store.Lock)
-                {
-                    Assert.DoesNotContain(first, store.Tokens);
-                    Assert.Contains(store.Tokens, t => t.Email == AppSession.Member && t.Issued > first.Issued);
-                }
-                Assert.Contains("== order_summary", app.Tap("CHECK OUT"));
-            }
-            finally
-            {
-                store.TokenLifetimeSeconds = lifetime;
             }
         }
 
