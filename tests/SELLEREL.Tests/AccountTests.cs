@@ -10,21 +10,6 @@ namespace SELLEREL.Tests
     /// shipping addresses and the loyalty page.</summary>
     public class AccountTests
     {
-        /// <summary>A Classic member of its own (no addresses, no loyalty page) for a test that changes it.</summary>
-        static string NewMember()
-        {
-            _ = AppSession.Api;
-            var email = "m" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            lock (ShopServer.Store.Lock)
-                ShopServer.Store.Members.Add(new Member
-                {
-                    Email = email, Password = AppSession.Password, Title = "Mr", FirstName = "Ken", LastName = "Ong", Address1 = "3 Main Street",
-                    City = "Singapore", Country = "Singapore", ZipCode = "111111", CRMCountryCode = "65", MobilePhone = "81112222",
-                    CustomerNumber = ShopServer.Store.NewCustomerNumber(), MemberType = "Classic"
-                });
-            return email;
-        }
-
         static AppSession SignedIn(string email = AppSession.Member, string password = AppSession.Password)
         {
             var app = AppSession.Start();
@@ -67,7 +52,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void An_old_token_is_refreshed_before_the_next_request()
         {
-            var email = NewMember();
+            var email = AppSession.NewMember().Email;
             var lifetime = ShopServer.Store.TokenLifetimeSeconds;
             ShopServer.Store.TokenLifetimeSeconds = 1;
             try
@@ -234,7 +219,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Change_password_then_sign_in_with_the_new_one()
         {
-            var email = NewMember();
+            var email = AppSession.NewMember().Email;
             var app = SignedIn(email);
             app.Tap("EDIT");
             app.Type("Old Password", AppSession.Password);
@@ -246,7 +231,7 @@ namespace SELLEREL.Tests
 
             app = AppSession.Start();
             app.SignIn(email, "Oolong77");
-            Assert.Contains("WELCOME, Mr. Ken Ong", app.Last);
+            Assert.Contains("WELCOME, Mr. Alex Lim", app.Last);
         }
 
         /// <summary>Types each (field, value) in turn (the other fields keep what was typed), taps SAVE PASSWORD and
@@ -266,7 +251,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Change_password_checks_old_and_new_password()
         {
-            var app = SignedIn(NewMember());
+            var app = SignedIn(AppSession.NewMember().Email);
             app.Tap("EDIT");
             PasswordSteps(app,
                 ("", "", "Please enter old password"),
@@ -278,7 +263,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Change_password_checks_confirm_same_and_stored_password()
         {
-            var app = SignedIn(NewMember());
+            var app = SignedIn(AppSession.NewMember().Email);
             app.Tap("EDIT");
             app.Type("Old Password", AppSession.Password);
             PasswordSteps(app,
@@ -291,7 +276,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Edit_profile_and_billing_address_shows_the_new_values()
         {
-            var email = NewMember();
+            var email = AppSession.NewMember().Email;
             var app = SignedIn(email);
             app.Tap("EDIT");
             Assert.Contains("== account_edit", app.Last);
@@ -303,14 +288,14 @@ namespace SELLEREL.Tests
             app.Type("City*", "Hong Kong");
             app.Tap("SAVE");
             Assert.Contains("== My_account_sign_in", app.Last);
-            foreach (var text in new[] { "WELCOME, Mrs. Kim Ong", "9 Queen's Road", "HONG KONG", "TEL : +65 87776666" })
+            foreach (var text in new[] { "WELCOME, Mrs. Kim Lim", "9 Queen's Road", "HONG KONG", "TEL : +65 87776666" })
                 Assert.Contains(text, app.Last);
         }
 
         [Fact]
         public void Edit_profile_lists_the_empty_fields()
         {
-            var app = SignedIn(NewMember());
+            var app = SignedIn(AppSession.NewMember().Email);
             app.Tap("EDIT");
             app.Type("First Name*", "");
             app.Type("Postal Code*", "");
@@ -322,7 +307,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Shipping_addresses_add_edit_and_delete()
         {
-            var email = NewMember();
+            var email = AppSession.NewMember().Email;
             var app = SignedIn(email);
             app.Tap("ADD ANOTHER SHIPPING ADDRESS");
             app.Type("Address Title", "Home");
@@ -353,7 +338,7 @@ namespace SELLEREL.Tests
         [Fact]
         public void Shipping_address_lists_the_empty_fields()
         {
-            var app = SignedIn(NewMember());
+            var app = SignedIn(AppSession.NewMember().Email);
             app.Tap("ADD ANOTHER SHIPPING ADDRESS");
             app.Tap("SAVE");
             foreach (var text in new[] { "Please fill in Title", "Please fill in First Name", "Please Select Country", "Please fill in Mobile Number" })

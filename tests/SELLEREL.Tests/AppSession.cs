@@ -65,6 +65,37 @@ namespace SELLEREL.Tests
         /// <summary>A seeded member of the shop server (stubs/Server/data), password Tea12345.</summary>
         public const string Member = "jane.tan@example.com", Password = "Tea12345";
 
+        /// <summary>Setup, not a job: a member of the test's own in the server's store, so that no other test's bag,
+        /// favourites or addresses meet it; the test signs in with it through the screen.</summary>
+        public static Member NewMember(string country = "Singapore")
+        {
+            _ = Api;
+            var store = ShopServer.Store;
+            lock (store.Lock)
+            {
+                var member = new Member
+                {
+                    Email = "m" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com", Password = Password,
+                    Title = "Mr", FirstName = "Alex", LastName = "Lim", Address1 = "8 Marina View", City = "Singapore", Country = country,
+                    ZipCode = "018960", CRMCountryCode = "65", MobilePhone = "98765432", CustomerNumber = store.NewCustomerNumber(), MemberType = "Classic"
+                };
+                store.Members.Add(member);
+                return member;
+            }
+        }
+
+        /// <summary>Setup: puts lines (product, variant, quantity) in the member's bag.</summary>
+        public static void FillBag(Member member, params (string product, string variant, int qty)[] lines)
+        {
+            var store = ShopServer.Store;
+            lock (store.Lock)
+            {
+                var cart = store.CartOf(member, true);
+                foreach (var (product, variant, qty) in lines)
+                    cart.Lines.Add(new Line { Id = store.NewLineId(), ProductId = product, VariantId = variant, Quantity = qty });
+            }
+        }
+
         /// <summary>Signs in from the home page as a user does: FIND A TEA, ACCOUNT, email, password, SIGN IN.</summary>
         public string SignIn(string email = Member, string password = Password)
         {

@@ -26,9 +26,9 @@ namespace SELLEREL.Tests
                 m.CustomerNumber = S.NewCustomerNumber();
                 m.Wishlist = (favourites ?? new string[0]).Select(f => new WishItem { ProductId = f.Split('/')[0], VariantId = f.Contains('/') ? f.Split('/')[1] : "" }).ToList();
                 S.Members.Add(m);
-                if (lines.Length > 0)
-                    S.CartOf(m, true).Lines.AddRange(lines.Select(l => new Line { Id = S.NewLineId(), ProductId = l.product, VariantId = l.variant, Quantity = l.qty }));
             }
+            if (lines.Length > 0)
+                AppSession.FillBag(m, lines);
             app.SignIn(m.Email, AppSession.Password);
             app.Run("back");
             return (app, m);

@@ -15,23 +15,11 @@ namespace SELLEREL.Tests
         /// saved addresses given; returns the email.</summary>
         static string NewMember(string country, (string id, string variant, int qty)[] bag, params Address[] saved)
         {
-            var api = AppSession.Api;   // starts the stand-in
-            var s = ShopServer.Store;
-            lock (s.Lock)
-            {
-                var m = new Member
-                {
-                    Email = "buyer" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com", Password = AppSession.Password,
-                    Title = "Mr", FirstName = "Alex", LastName = "Lim", Address1 = "8 Marina View", City = "Singapore", Country = country,
-                    ZipCode = "018960", CRMCountryCode = "65", MobilePhone = "98765432", CustomerNumber = s.NewCustomerNumber()
-                };
-                m.Addresses.AddRange(saved);
-                s.Members.Add(m);
-                var cart = s.CartOf(m, true);
-                foreach (var (id, variant, qty) in bag)
-                    cart.Lines.Add(new Line { Id = s.NewLineId(), ProductId = id, VariantId = variant, Quantity = qty });
-                return m.Email;
-            }
+            var member = AppSession.NewMember(country);
+            lock (ShopServer.Store.Lock)
+                member.Addresses.AddRange(saved);
+            AppSession.FillBag(member, bag);
+            return member.Email;
         }
 
         static Order Bag(string email)

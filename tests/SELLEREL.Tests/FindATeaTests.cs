@@ -32,9 +32,7 @@ namespace SELLEREL.Tests
         static (AppSession app, Member member) SignedIn()
         {
             var app = AppSession.Start();
-            var member = new Member { Email = "finder-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com", Password = AppSession.Password,
-                FirstName = "Fin", LastName = "Der", Country = "Singapore", City = "Singapore", CustomerNumber = "C9" + DateTime.Now.Ticks % 100000 };
-            lock (ShopServer.Store.Lock) ShopServer.Store.Members.Add(member);
+            var member = AppSession.NewMember();
             app.SignIn(member.Email);
             app.Run("back");
             Assert.Contains("== Mainpage3", app.Last);
