@@ -54,7 +54,9 @@ namespace Platform
 
         public TextScreen()
         {
-            Phone.Init();
+            // A screen shows the app that is running: a second Init would drop that app's queued work.
+            if (Phone.Loop == null)
+                Phone.Init();
             loop = Phone.Loop;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => loop.Invoke(() => alerts.Add(args)));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => loop.Invoke(() => alerts.Add(args)));
