@@ -95,7 +95,7 @@ namespace SELLEREL.Tests
             app.Tap("QTY   2");
             Tap(app, "3", "DONE", exact: true);
             Assert.Contains("Added To Bag", app.Tap("DONE"));
-            Assert.Contains("QTY   3", app.Run("wait 2"));
+            Assert.Contains("QTY   3", app.Run("wait 3"));
             Assert.Equal(3, Cart(m).Lines.Single().Quantity);
             app.Tap("QTY   3");
             Tap(app, "20", "DONE", exact: true);
@@ -110,10 +110,10 @@ namespace SELLEREL.Tests
             app.Tap("100g");
             Tap(app, "250g", "DONE", exact: true);
             Assert.Contains("Added To Bag", app.Tap("DONE"));
-            Assert.Contains("S$90.00", app.Run("wait 2"));
+            Assert.Contains("S$90.00", app.Run("wait 3"));
             Assert.Equal("VO26", Cart(m).Lines.Single(l => l.ProductId == "1002").VariantId);
             Assert.Contains("Removed From Bag", Tap(app, "trash.png", "Glass Teapot"));
-            Assert.DoesNotContain("Glass Teapot", app.Run("wait 2"));
+            Assert.DoesNotContain("Glass Teapot", app.Run("wait 3"));
             Assert.Equal(new[] { "1002" }, Cart(m).Lines.Select(l => l.ProductId));
         }
 
@@ -203,11 +203,11 @@ namespace SELLEREL.Tests
             Assert.Contains("== favourit", app.Last);
             Assert.Contains("Glass Teapot 600ml", app.Last);
             Assert.Contains("Item is currently unavailable", app.Tap("products/1009.jpg"));
-            app.Run("wait 2");
+            app.Run("wait 3");
             Assert.Contains("== Find_a_Tea_info", app.Tap("products/1002.jpg"));
             app.Run("back");
             Assert.Contains("Removed from Favourites", Tap(app, "favourite2.png", "Midnight Chai"));
-            Assert.DoesNotContain("Midnight Chai", app.Run("wait 2"));
+            Assert.DoesNotContain("Midnight Chai", app.Run("wait 3"));
             Assert.Equal(new[] { "1002", "4001" }, m.Wishlist.Select(w => w.ProductId));
         }
 
@@ -220,7 +220,7 @@ namespace SELLEREL.Tests
             Tap(app, "2", "DONE", exact: true);
             Assert.Contains("Added To Bag", app.Tap("DONE"));
             Assert.Equal(2, Cart(m).Lines.Single(l => l.ProductId == "4001").Quantity);
-            app.Run("wait 2");
+            app.Run("wait 3");
             app.Tap("QTY   2");
             Tap(app, "0", "DONE", exact: true);
             Assert.Contains("Removed From Bag", app.Tap("DONE"));

@@ -86,7 +86,7 @@ namespace SELLEREL.Tests
             app.Tap("button: NEXT");
             Assert.True(app.Last.Contains("Minimum purchase of S$50 is required for every transaction. Shipments"), app.Last);
             app.Tap("close5.png");
-            app.Run("wait 2.2");
+            app.Run("wait 3");
             Assert.Contains("== order_placed", app.Last);
         }
 

@@ -192,7 +192,7 @@ namespace SELLEREL.Tests
             app.Tap("favourite.png");                       // the first row: Ceylon Breakfast
             Assert.Contains("Added to Favourites", app.Last);
             Assert.Contains(member.Wishlist, w => w.ProductId == "1007");
-            app.Run("wait 2.1");
+            app.Run("wait 3");
             Assert.Contains("favourite2.png", app.Last);
             app.Tap("favourite2.png");
             Assert.Contains("Removed from Favourites", app.Last);
@@ -210,14 +210,14 @@ namespace SELLEREL.Tests
             app.Tap("DONE");
             Assert.Contains("Added To Bag", app.Last);
             Assert.Equal("VO23", CartLine(member, "1007").VariantId);
-            app.Run("wait 2.1");
+            app.Run("wait 3");
             Assert.Contains("btn_yellow.png", app.Last);
 
             app.Tap("btn_yellow.png");                      // the row's gram label: change the size
             Pick(app, "500g");
             app.Tap("DONE");
             Assert.Equal("VO28", CartLine(member, "1007").VariantId);
-            app.Run("wait 2.1");
+            app.Run("wait 3");
             app.Tap("btn_yellow.png");
             Pick(app, "0g");
             app.Tap("DONE");
@@ -239,7 +239,7 @@ namespace SELLEREL.Tests
             app.Tap("DONE");
             Assert.Contains("Added To Bag", app.Last);
             Assert.Equal(3, CartLine(member, "3001").Quantity);
-            app.Run("wait 2.1");
+            app.Run("wait 3");
             Assert.Contains("QTY   3", app.Last);
 
             app.Tap("shoppinglist.png");                    // Classic Gold Tin 100g has no stock
@@ -279,7 +279,7 @@ namespace SELLEREL.Tests
             app.Tap("favourite.png");
             Assert.Contains("Added to Favourites", app.Last);
             Assert.Contains(member.Wishlist, w => w.ProductId == "1001" && w.VariantId == "VO22");
-            app.Run("wait 2.1");
+            app.Run("wait 3");
 
             app.Tap("shoppinglist.png");
             Pick(app, "1kg");

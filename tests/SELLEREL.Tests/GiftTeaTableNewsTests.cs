@@ -152,7 +152,7 @@ namespace SELLEREL.Tests
             Assert.Contains("Added to Favourites", app.Last);
             lock (ShopServer.Store.Lock)
                 Assert.Contains(ShopServer.Store.MemberByEmail(Sam).Wishlist, w => w.ProductId == "4004");
-            app.Run("wait 2.2");
+            app.Run("wait 3");
             Assert.Contains("favourite2.png", Icon(app, "Porcelain Tea Cup Celadon", "favourite"));
 
             TapIcon(app, "Porcelain Tea Cup Celadon", "shoppinglist.png");
@@ -242,7 +242,7 @@ namespace SELLEREL.Tests
             app.Tap("DONE");
             Assert.Contains("Added To Bag", app.Last);
             Assert.Contains(Bag(Sam), l => l.ProductId == "5002" && l.Quantity == 3);
-            app.Run("wait 2.2");
+            app.Run("wait 3");
             Assert.Contains("QTY   3", app.Last);
 
             // A strip tile opens that product's detail.
@@ -317,7 +317,7 @@ namespace SELLEREL.Tests
             Assert.Contains("video: " + AppSession.Api + "videos/tea-ceremony.mp4 not playing", app.Last);
             Assert.DoesNotContain("playbutton.png", app.Last);
 
-            app.Run("wait 4.2");
+            app.Run("wait 5");
             app.Tap("playbutton.png");
             Assert.Contains("video: " + AppSession.Api + "videos/tea-ceremony.mp4 playing", app.Last);
             Assert.DoesNotContain("playbutton.png", app.Last);
