@@ -141,12 +141,12 @@ namespace SELLEREL
 							{
 								model.common_method.add_to_cart add_To_Cart = new model.common_method.add_to_cart();
 								// The bag is fetched fresh so the code can choose between a new
-								// line and a change to an existing line. A null result keeps the
-								// earlier contents of Dt_cart_obj, which may be out of date.
+								// line and a change to an existing line. A null result means the
+								// bag is empty, so Dt_cart_obj is emptied too.
 								model.api_cls.get_pure_cart.RootObject cart = await service.get_pure_cart_item();
+								Dt_cart_obj.Clear();
 								if (cart != null)
 								{
-									Dt_cart_obj.Clear();
 									Dt_cart_obj.Add(cart);
 								}
 								string result = "";

@@ -227,9 +227,9 @@ namespace SELLEREL
                            abc= await service.get_pure_cart_item();
                             // Only the most recent cart is kept, so Dt_cart_obj holds at most one
                             // object.
+                            Dt_cart_obj.Clear();
                             if (abc !=null)
                             {
-                                Dt_cart_obj.Clear();
                                 Dt_cart_obj.Add(abc);
                             }
                         }

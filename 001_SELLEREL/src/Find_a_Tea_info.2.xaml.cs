@@ -180,12 +180,11 @@ namespace SELLEREL
 
                                 add_to_cart add_to = new model.common_method.add_to_cart();
                                 var Cart_Response = await service.get_pure_cart_item();
-                                // The cached cart is replaced only when the fetch returns
-                                // something. A null response keeps the previous contents, so the
-                                // branch below may act on an older cart.
+                                // The cached cart is replaced by the fetched one; a null
+                                // response means the bag is empty and leaves it empty.
+                                Dt_cart_obj.Clear();
                                 if (Cart_Response != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(Cart_Response);
                                 }
                                 var _result_resop = "";
@@ -332,9 +331,9 @@ namespace SELLEREL
 
                                 add_to_cart add_to = new model.common_method.add_to_cart();
                                 var Cart_Response = await service.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (Cart_Response != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(Cart_Response);
                                 }
 

@@ -51,6 +51,28 @@ namespace SELLEREL
         }
 
         /// <summary>
+        /// Listens while shown: a sign-in from this page's popups reloads the detail. The load
+        /// appends the variants and the tiles, so the old ones go first.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Subscribe<App>(App.Current as App, "RefreshFindATeaInfo", sender =>
+            {
+                variant_dt.Clear();
+                foreach (var strip in new[] { horizontal_liststack_also_avai, horizontal_liststack_also_like, horizontal_liststack_explore_color, horizontal_liststack_explore_size, horizontal_liststack_in_same_coll })
+                    strip.Children.Clear();
+                Find_a_Tea_info_AppearingAsync();
+            });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<App>(App.Current as App, "RefreshFindATeaInfo");
+        }
+
+        /// <summary>
         /// This runs when the page appears. It fills every product field from one detail request,
         /// and on any failure it removes this page from navigation. Because it is async void,
         /// callers cannot await it, and exceptions are handled only by its own catch.
@@ -91,11 +113,11 @@ namespace SELLEREL
 
                         var resp1 = await service.get_pure_cart_item();
 
+                        Dt_cart_obj.Clear();
                         if (resp1 != null)
                         {
                             // The list is cleared before the fresh cart is added, so repeated
                             // appearances never stack old carts on top of the new one.
-                            Dt_cart_obj.Clear();
                             Dt_cart_obj.Add(resp1);
 
                         }

@@ -185,12 +185,12 @@ namespace SELLEREL
                                 model.common_method.add_to_cart obj2 = new model.common_method.add_to_cart();
                                 // The server cart is reloaded before every change so the decision
                                 // below, add a new line or alter the existing one, reflects the
-                                // current bag; if the fetch returns null, the previous contents of
-                                // Dt_cart_obj are kept.
+                                // current bag; a null reply means the bag is empty, and so is
+                                // Dt_cart_obj.
                                 var cart = await service.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (cart != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(cart);
                                 }
 

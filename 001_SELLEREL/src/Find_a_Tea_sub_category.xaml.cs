@@ -225,7 +225,8 @@ namespace SELLEREL
         protected override void OnAppearing()
         {
             Page_Appearing();
-
+            // Listens while shown: a sign-in from this page's popups reloads the list.
+            MessagingCenter.Subscribe<App>(Application.Current as App, "RefreshFineATeaSubCategory", sender => Page_Appearing());
             base.OnAppearing();
 
         }
@@ -503,9 +504,9 @@ namespace SELLEREL
                         {
                             fav_list_pids = await service.get_fav_pid_method();
                             var rot = await service.get_pure_cart_item();
+                            Dt_cart_obj.Clear();
                             if (rot != null)
                             {
-                                Dt_cart_obj.Clear();
                                 Dt_cart_obj.Add(rot);
                             }
                         }

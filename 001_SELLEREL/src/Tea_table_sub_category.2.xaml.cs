@@ -166,11 +166,11 @@ namespace SELLEREL
 								{
                                     model.common_method.add_to_cart _obj = new model.common_method.add_to_cart();
                                     // The cart is fetched fresh so the add-or-change decision uses
-                                    // the server state. When the fetch returns null, the previous
-                                    // Dt_cart_obj contents are kept and used.
+                                    // the server state. A null reply means the bag is empty, and so
+                                    // is Dt_cart_obj.
                                     get_pure_cart.RootObject dta = await service.get_pure_cart_item();
+									Dt_cart_obj.Clear();
 									if (dta != null ) {
-										Dt_cart_obj.Clear();
 										Dt_cart_obj.Add(dta);
 									}
 									

@@ -369,7 +369,7 @@ namespace SELLEREL
 
                         var vr4_1 = new add_to_cart();
 
-                        var newobject = JsonConvert.DeserializeObject<SELLEREL.model.api_cls.loose_tea_api.RootObject>(result.ReturnData);
+                        newobject = JsonConvert.DeserializeObject<SELLEREL.model.api_cls.loose_tea_api.RootObject>(result.ReturnData);
 
                         var login_table = App._sqLiteConnection.Get<Login_sql>(1);
 
@@ -382,11 +382,11 @@ namespace SELLEREL
                             fav_list_pids = await service.get_fav_pid_method();
                             var update_cart_response = await service.get_pure_cart_item();
 
-                            // The cart list is replaced only when a cart came back; a null reply
-                            // keeps the previous cart contents.
+                            // The cart list is replaced by the reply; a null reply (an empty
+                            // bag) leaves it empty.
+                            Dt_cart_obj.Clear();
                             if (update_cart_response != null)
                             {
-                                Dt_cart_obj.Clear();
                                 Dt_cart_obj.Add(update_cart_response);
                             }
 
@@ -493,8 +493,11 @@ namespace SELLEREL
                         }
 
                         // The page count is kept so later pages can be requested up to this
-                        // number.
+                        // number; this reply is page 1, so paging starts over from it.
                         last_page = Convert.ToInt32(newobject.numberofpages);                    // Store no of pages
+                        i = 1;
+                        isThereMorePage = i < last_page;
+                        isLoading = false;
 
                         loose_listview.ItemsSource = product_dt;
 

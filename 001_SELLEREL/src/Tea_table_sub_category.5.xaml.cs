@@ -88,7 +88,7 @@ namespace SELLEREL
                         // shows a no-results message rather than a connection error.
                         var Google = await service.GetAsync(api_url);
 						var appp = new model.common_method.add_to_cart();
-						var newobject = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.loose_tea_api.RootObject>(Google.ReturnData);
+						newobject = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.loose_tea_api.RootObject>(Google.ReturnData);
 						// Reads the login row with key 1; Get throws if that row is absent, which
 						// also lands in the catch.
 						var cur_user = App._sqLiteConnection.Get<SQLite_AppSample.Login_sql>(1);
@@ -104,11 +104,11 @@ namespace SELLEREL
 
 							// startup cart
 							var new_pure_cart = await service.get_pure_cart_item();
+							Dt_cart_obj.Clear();
 							if (new_pure_cart != null)
 							{
-								// Dt_cart_obj holds at most one cart; it is only replaced when the
-								// service returns one, so a null reply keeps the previous cart.
-								Dt_cart_obj.Clear();
+								// Dt_cart_obj holds at most one cart; a null reply (an empty bag)
+								// leaves it empty.
 								Dt_cart_obj.Add(new_pure_cart);
 							}
 
@@ -190,8 +190,12 @@ namespace SELLEREL
 							}
 							product_dt.Add(new_pdt);
 						}
-                    // Kept so later page loads know when to stop asking for more pages.
+                    // Kept so later page loads know when to stop asking for more pages; this
+                    // reply is page 1, so paging starts over from it.
                     last_page = Convert.ToInt32(newobject.numberofpages);
+                    i = 1;
+                    isThereMorePage = i < last_page;
+                    isLoading = false;
                     loose_listview.ItemsSource = product_dt;
                     loose_listview.IsVisible = true;
                     // Closes the loading popup pushed at the start; every path below also pops it

@@ -485,10 +485,10 @@ namespace SELLEREL
                             fav_list_pids = await service.get_fav_pid_method();
                             get_pure_cart.RootObject pure_cart_obj = await service.get_pure_cart_item();
 
-                            // A null cart leaves any earlier Dt_cart_obj contents in place.
+                            // A null cart means the bag is empty: Dt_cart_obj is emptied too.
+                            Dt_cart_obj.Clear();
                             if (pure_cart_obj != null)
                             {
-                                Dt_cart_obj.Clear();
                                 Dt_cart_obj.Add(pure_cart_obj);
                             }
                         }

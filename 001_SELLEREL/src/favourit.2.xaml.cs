@@ -156,11 +156,11 @@ namespace SELLEREL
                                 // Refetch the cart so the add/increase/decrease choice is based on
                                 // the server state, not on the local label alone.
                                 var cart = await service.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (cart != null)
                                 {
-                                    // Clear before adding so Dt_cart_obj holds at most one cart.
-                                    // If the call returns null, the previous contents are kept.
-                                    Dt_cart_obj.Clear();
+                                    // Dt_cart_obj holds at most one cart; a null reply (an empty
+                                    // bag) leaves it empty.
                                     Dt_cart_obj.Add(cart);
                                 }
                                 //Check that value is increment or decrement 

@@ -140,12 +140,12 @@ namespace SELLEREL
 						{
 							var add_fav_fun1 = new add_to_cart();
 							// The current cart is fetched first so the code can tell a new bag
-							// line from a size change. If the fetch returns null, the previous
-							// Dt_cart_obj contents are kept.
+							// line from a size change. A null reply means the bag is empty, and
+							// so is Dt_cart_obj.
 							var cart_obj = await service.get_pure_cart_item();
+							Dt_cart_obj.Clear();
 							if (cart_obj != null)
 							{
-								Dt_cart_obj.Clear();
 								Dt_cart_obj.Add(cart_obj);
 							}
 							var add_fav_fun = "";

@@ -274,11 +274,10 @@ namespace SELLEREL
 
                     var c = new SELLEREL.model.common_method.add_to_cart();
                     SELLEREL.model.api_cls.get_pure_cart.RootObject data_cart = await service.get_pure_cart_item();
-                    // A null cart leaves the previous cart contents in Dt_cart_obj, so cart states
-                    // reflect the last cart that did load.
+                    // A null cart means the bag is empty, so Dt_cart_obj is left empty.
+                    Dt_cart_obj.Clear();
                     if (data_cart != null)
                     {
-                        Dt_cart_obj.Clear();
                         Dt_cart_obj.Add(data_cart);
                     }
 

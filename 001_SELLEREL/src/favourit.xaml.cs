@@ -128,12 +128,12 @@ namespace SELLEREL
                             {
                                 new SELLEREL.model.common_method.add_to_cart();
                                 // The cart is fetched once, before the loop, and Dt_cart_obj holds
-                                // at most that single cart. If this returns null, Dt_cart_obj
-                                // keeps whatever cart a previous appearance left in it.
+                                // at most that single cart. If this returns null (an empty bag),
+                                // Dt_cart_obj is left empty.
                                 var result11 = await service.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (result11 != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(result11);
                                 }
 

@@ -181,12 +181,12 @@ namespace SELLEREL
                                 //Cart Retrieve back
                                 var RestService = service;
                                 // The bag is fetched again so that the add-versus-change choice
-                                // below uses the server's current lines. If the fetch returns
-                                // null, the previous Dt_cart_obj contents are kept.
+                                // below uses the server's current lines. A null reply means the
+                                // bag is empty, and so is Dt_cart_obj.
                                 var item = await RestService.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (item != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(item);
                                 }
 
@@ -383,9 +383,9 @@ namespace SELLEREL
                                 //Cart Retrieve back
                                 var RestService = service;
                                 var item = await RestService.get_pure_cart_item();
+                                Dt_cart_obj.Clear();
                                 if (item != null)
                                 {
-                                    Dt_cart_obj.Clear();
                                     Dt_cart_obj.Add(item);
                                 }
                                 _ = f.BindingContext;

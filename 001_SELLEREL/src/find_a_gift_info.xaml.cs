@@ -54,6 +54,28 @@ namespace SELLEREL
         }
 
         /// <summary>
+        /// Listens while shown: a sign-in from this page's popups reloads the detail. The load
+        /// appends the variants and the tiles, so the old ones go first.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Subscribe<App>(App.Current as App, "RefreshFindAGiftInfo", sender =>
+            {
+                variant_dt.Clear();
+                foreach (var strip in new[] { horizontal_liststack_also_avai, horizontal_liststack_also_like, horizontal_liststack_explore_color, horizontal_liststack_explore_size, horizontal_liststack_in_same_coll })
+                    strip.Children.Clear();
+                find_a_gift_info_AppearingAsync();
+            });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<App>(App.Current as App, "RefreshFindAGiftInfo");
+        }
+
+        /// <summary>
         /// Opens the detail of the tapped tile of a strip (image, title, link, id), with an empty
         /// fourth argument.
         /// </summary>
@@ -111,13 +133,13 @@ namespace SELLEREL
                         fav_list_pids = await service.get_fav_pid_method();
 
                         var pure_cart = await service.get_pure_cart_item();
+                        Dt_cart_obj.Clear();
                         if (pure_cart != null)
                         {
 
 
                             // The cart list is replaced, not appended to, so it never holds more
                             // than the one cart fetched here.
-                            Dt_cart_obj.Clear();
                             Dt_cart_obj.Add(pure_cart);
 
 

@@ -226,6 +226,25 @@ namespace SELLEREL.Tests
         }
 
         [Fact]
+        public void Row_bag_adds_again_once_the_bag_is_empty()
+        {
+            var (app, member) = SignedIn();
+            AppSession.FillBag(member, ("1007", "VO23", 1));
+            LooseLeaf(app);
+            app.Tap("btn_yellow.png");                      // Ceylon Breakfast, 100g in the bag
+            Pick(app, "0g");
+            app.Tap("DONE");
+            Assert.Null(CartLine(member, "1007"));
+            app.Run("wait 3");
+            // The server answers an empty bag with null: the page's copy of the bag is emptied too.
+            app.Tap("shoppinglist.png");
+            Pick(app, "50g");
+            app.Tap("DONE");
+            Assert.Contains("Added To Bag", app.Last);
+            Assert.Equal("VO22", CartLine(member, "1007").VariantId);
+        }
+
+        [Fact]
         public void Row_bag_takes_a_quantity_for_a_tin_and_tells_when_out_of_stock()
         {
             var (app, member) = SignedIn();

@@ -122,6 +122,18 @@ namespace SELLEREL.Tests
             Assert.Contains("W4001", app.Last);
         }
 
+        [Fact]
+        public void Tea_table_search_pages_on_past_its_first_page()
+        {
+            var app = AppSession.Start();
+            app.Tap("tea-table.jpg");
+            app.Tap("groups/teaware.jpg");
+            app.Tap("search.png");
+            app.Type("Quick Search", "tea");
+            // The search's later pages load as the last row of a page appears, as the gift list's do.
+            Assert.Contains("list: 23 rows", app.Last);
+        }
+
         /// <summary>The line of the named product's row that shows the icon (favourite, shoppinglist).</summary>
         static string Icon(AppSession app, string product, string icon) =>
             app.Last.Split('\n').SkipWhile(l => !l.Contains(product)).First(l => l.Contains(icon));
@@ -279,6 +291,26 @@ namespace SELLEREL.Tests
             app.Tap("DONE");
             Assert.Contains("Added To Bag", app.Last);
             Assert.Contains(Bag(Sam), l => l.ProductId == "1005" && l.VariantId == "VO23");
+        }
+
+        [Fact]
+        public void Gift_detail_shows_the_members_favourite_after_a_sign_in_from_its_popup()
+        {
+            var app = AppSession.Start();
+            var member = AppSession.NewMember();
+            lock (ShopServer.Store.Lock) member.Wishlist.Add(new WishItem { ProductId = "1002", VariantId = "VO22" });
+            app.Tap("find-a-gift.jpg");
+            app.Tap("gifts/sets.jpg");
+            app.Tap("search.png");
+            app.Type("Quick Search", "jasmine");
+            app.Tap("Jasmine Pearl");
+            app.Tap("favourite.png");
+            app.Type("Email Address", member.Email);
+            app.Type("Password", AppSession.Password);
+            app.Tap("SIGN IN");
+            Assert.Contains("== find_a_gift_info", app.Last);
+            Assert.Contains("favourite2.png", app.Last);
+            Assert.Single(Regex.Matches(app.Last, "Darjeeling First Flush"));  // the reload doesn't double the strips
         }
 
         [Fact]
