@@ -88,7 +88,7 @@ namespace SELLEREL
             {
                 if (type == "email")
                 {
-                    Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+                    Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
                     if (regex.Match(txt).Success)
                     {
                         return "success";
@@ -239,13 +239,13 @@ namespace SELLEREL
                 if (Device.RuntimePlatform == "Android")
                 {
                     // A platform-specific version wins; otherwise the shared VersionNo is used.
-                    version_number = string.IsNullOrEmpty(obj.Android_VersionNo) ? obj.VersionNo.Trim().ToString() : obj.Android_VersionNo.Trim().ToString();
+                    version_number = string.IsNullOrEmpty(obj.Android_VersionNo) ? obj.VersionNo?.Trim().ToString() : obj.Android_VersionNo.Trim().ToString();
                     // Without a server URL, the Play Store link is built from the package name.
                     playstore_url = string.IsNullOrEmpty(obj.Playstore_url) ? "https://play.google.com/store/apps/details?id=" + package_name + "&hl=en" : obj.Playstore_url;
                 }
                 else
                 {
-                    version_number = string.IsNullOrEmpty(obj.IOS_Version_Number) ? obj.VersionNo.Trim().ToString() : obj.IOS_Version_Number.Trim().ToString();
+                    version_number = string.IsNullOrEmpty(obj.IOS_Version_Number) ? obj.VersionNo?.Trim().ToString() : obj.IOS_Version_Number.Trim().ToString();
                     appstore_url = string.IsNullOrEmpty(obj.Appstore_url) ? await service.getAppStoreUrl(package_name) : obj.Appstore_url;
                 }
                 // A missing server version becomes "1", which is not greater than any parsable

@@ -8,7 +8,7 @@ namespace SELLEREL.Tests
     {
         [Theory]
         [InlineData("email", "member@tea.com.sg", "success")]
-        [InlineData("email", "member@tea.shop", "error")]
+        [InlineData("email", "member@tea.shop", "success")]
         [InlineData("phone", "6591234567", "success")]
         [InlineData("phone", "91234", "error")]
         [InlineData("email", null, "error")]
