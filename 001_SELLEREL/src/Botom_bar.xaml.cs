@@ -25,15 +25,10 @@ namespace SELLEREL
 
 			try
 			{
-                // Runs every second for the life of the app, redrawing the badge from
+                // Runs every second while the bar is shown, redrawing the badge from
                 // App.cart_total_number so other screens that change that count show up here
                 // without a server call.
-                Device.StartTimer(TimeSpan.FromSeconds(1), () =>
-                {
-
-                    con_method_local();
-                    return true; // True = Repeat again, False = Stop the timer
-                });
+                start_badge_timer();
                 // Shows the last known count at once, before the server reply from con_method
                 // arrives.
                 if (App.cart_total_number != 0)
@@ -56,6 +51,71 @@ namespace SELLEREL
                 Task.Run(() => AnalyticsService.Report(e));
             }
        
+        }
+
+        private bool badge_timer_running;
+        private Page host_page;
+
+        private void start_badge_timer()
+        {
+            if (badge_timer_running)
+            {
+                return;
+            }
+            badge_timer_running = true;
+            bool was_attached = false;
+            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
+            {
+                if (is_attached())
+                {
+                    was_attached = true;
+                    if (host_page == null)
+                    {
+                        Element element = Parent;
+                        while (element != null && !(element is Page))
+                        {
+                            element = element.Parent;
+                        }
+                        host_page = element as Page;
+                        if (host_page != null)
+                        {
+                            host_page.Appearing += host_page_Appearing;
+                        }
+                    }
+                }
+                else if (was_attached)
+                {
+                    badge_timer_running = false;
+                    return false;
+                }
+
+                con_method_local();
+                return true; // True = Repeat again, False = Stop the timer
+            });
+        }
+
+        private bool is_attached()
+        {
+            Element element = this;
+            while (element.Parent != null)
+            {
+                element = element.Parent;
+            }
+            return element is Application;
+        }
+
+        private void host_page_Appearing(object sender, EventArgs e)
+        {
+            start_badge_timer();
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null)
+            {
+                start_badge_timer();
+            }
         }
 
         /// <summary>
