@@ -336,10 +336,11 @@ namespace SELLEREL
         }
         async void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
         {
-            // The sign-in page is pushed and then the whole navigation stack is replaced by a new
-            // main page, so the pushed page is discarded along with this one.
-            await Navigation.PushAsync(new My_account_sign_in());
-            Application.Current.MainPage = new NavigationPage(new Mainpage3(false));
+            // The whole navigation stack is replaced by a new main page and the sign-in page is
+            // then pushed onto it, so this page is discarded and sign-in shows above the main page.
+            var nav_page = new NavigationPage(new Mainpage3(false));
+            Application.Current.MainPage = nav_page;
+            await nav_page.PushAsync(new My_account_sign_in());
         }
         private void close_2_tap(System.Object sender, System.EventArgs e)
         {
