@@ -616,9 +616,9 @@ namespace SELLEREL
                             cls2.is_vis_sub_title = true;
                             cls2.txt_clr = Color.FromHex("#efdaa4");
 
-                            // Options are matched by Label across all facets. An option whose
-                            // label is already present under any facet is not added again.
-                            if (!FacetOption_dt.Where(c => c.Label == i.Label).Any())
+                            // Options are matched by Label within their own facet. An option whose
+                            // label is already present under the same facet is not added again.
+                            if (!FacetOption_dt.Where(c => c.Label == i.Label && c.FacetQuery == cls.FacetQuery).Any())
                             {
                                 FacetOption_dt.Add(cls2);
                             }
