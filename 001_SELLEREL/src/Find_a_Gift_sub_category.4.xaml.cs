@@ -202,7 +202,7 @@ namespace SELLEREL
                     {
                         if (i.Label != "Select All")
                         {
-                            refine_search_str += i.Label;
+                            refine_search_str += System.Net.WebUtility.UrlEncode(i.Label);
                             a.Add(i.Label);
                         }
                     }
@@ -210,7 +210,7 @@ namespace SELLEREL
                     {
                         if (i.Label != "Select All")
                         {
-                            refine_search_str = refine_search_str + "," + i.Label;
+                            refine_search_str = refine_search_str + "," + System.Net.WebUtility.UrlEncode(i.Label);
                             a.Add(i.Label);
                         }
                     }
