@@ -453,6 +453,8 @@ namespace SELLEREL
                     }
                     catch (Exception ab)
                     {
+                        isLoading = false;
+                        if (loadMore) { i--; }
                         // A failed request or parse is handled the same way as an empty result.
                         if (PopupNavigation.Instance.PopupStack.Any()) { await Navigation.PopAllPopupAsync(); }
                         if (search_str != "" || !main_layout.IsVisible)
