@@ -174,15 +174,15 @@ namespace SELLEREL
                             var t1 = "";
                             // An empty variant ID means the cart line has no variant, so the
                             // quantity is shown. Otherwise the variant's name is looked up in this
-                            // product's variants, which assumes the cart's variant ID is still
-                            // listed there.
+                            // product's variants, and the label is left empty if the cart's
+                            // variant ID is no longer listed there.
                             if (qury.FirstOrDefault().LineVariantId == "")
                             {
                                 t1 = "QTY   " + qury.FirstOrDefault().LineQuantity;
                             }
                             else
                             {
-                                t1 = tqs.Variants.Where(x => x.ID == qury.FirstOrDefault().LineVariantId).FirstOrDefault().Name;
+                                t1 = tqs.Variants.Where(x => x.ID == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.Name ?? "";
                             }
                              
                             grms_lbl.Text = t1;
