@@ -82,12 +82,11 @@ namespace SELLEREL
                     #endregion
                 }
 
-                // Reached after both a completed load and a skipped one (no connection). If any
-                // popup is still open, the early return leaves the list showing; otherwise
-                // execution falls through to the no-connection popup below. When offline, the
-                // loader pushed above is still on the stack, so this branch also returns and no
-                // no-connection popup appears.
-                if (PopupNavigation.Instance.PopupStack.Any())
+                // Reached after both a completed load and a skipped one (no connection). When
+                // connected and a popup is still open, the early return leaves the list showing;
+                // otherwise execution falls through to the no-connection popup below. When offline,
+                // the loader pushed above is cleared first and the no-connection popup appears.
+                if (CrossConnectivity.Current.IsConnected == true && PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();
                     return;
