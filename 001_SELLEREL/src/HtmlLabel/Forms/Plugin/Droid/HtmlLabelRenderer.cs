@@ -35,6 +35,11 @@ namespace HtmlLabel.Forms.Plugin.Droid
             // is attached. Later changes to those properties are not applied again.
             base.OnElementChanged(e);
 
+            if (e.NewElement == null)
+            {
+                return;
+            }
+
             var label = (HtmlLabel.Forms.Plugin.Abstractions.HtmlLabel)Element;
             var txtView = new TextView(Context);
             // Sp units make the size follow the user's system font-scale setting.
@@ -43,6 +48,11 @@ namespace HtmlLabel.Forms.Plugin.Droid
             txtView.SetTextColor(label.TextColor.ToAndroid());
             txtView.TextAlignment = label.HorizontalTextAlignment.ToAndroidHorizontalTextAlignment();
             SetNativeControl(txtView);
+
+            if (label.HtmlText != null)
+            {
+                OnElementPropertyChanged(label, new System.ComponentModel.PropertyChangedEventArgs(nameof(HtmlLabel.Forms.Plugin.Abstractions.HtmlLabel.HtmlText)));
+            }
         }
         /// <summary>
         /// Raises the element property changed event.
@@ -55,8 +65,8 @@ namespace HtmlLabel.Forms.Plugin.Droid
 
             if (e != null)
             {
-                // Only HtmlText changes cause a redraw, so a label whose HtmlText is never set
-                // after attachment shows no text.
+                // Only HtmlText changes cause a redraw; the initial HtmlText is drawn when the
+                // element is attached.
                 if (e.PropertyName.Equals(nameof(HtmlLabel.Forms.Plugin.Abstractions.HtmlLabel.HtmlText)))
                 {
                     // Entities are decoded once here before Html.FromHtml parses the markup, so
