@@ -37,9 +37,8 @@ namespace HtmlLabel.Forms.Plugin.iOS
             {
                 if (e != null)
                 {
-                    // Only alignment changes cause a redraw, so a later change to HtmlText does
-                    // not update the native label.
-                    if (e.PropertyName.Equals(nameof(Element.HorizontalTextAlignment)) || e.PropertyName.Equals(nameof(Element.VerticalTextAlignment)))
+                    // Changes to HtmlText or alignment cause a redraw of the native label.
+                    if (e.PropertyName.Equals(nameof(Element.HtmlText)) || e.PropertyName.Equals(nameof(Element.HorizontalTextAlignment)) || e.PropertyName.Equals(nameof(Element.VerticalTextAlignment)))
                     {
                         SetText();
                     }
