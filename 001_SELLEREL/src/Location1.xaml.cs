@@ -113,7 +113,7 @@ namespace SELLEREL
         protected override bool OnBackButtonPressed()
         {
             Navigation.RemovePage(this);
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         void country_done_tap(object sender, EventArgs e)
