@@ -192,7 +192,7 @@ namespace SELLEREL {
             // Storage permission is asked because the header image is handed to the platform share
             // service along with the text; if it is refused the tap does nothing.
             var response = await Utils.CheckPermissions(Permission.Storage);
-            if (response) {
+            if (response && dt_loc != null) {
                 string geoLocation = string.Empty;
                 // An Apple Maps link is used on every platform; the coordinates are inserted as
                 // the service returned them.
@@ -236,8 +236,7 @@ namespace SELLEREL {
                         string address = name_lbl.Text.Replace("&", "and");
                         String LocationCoordinates = String.Format("{0},{1}", dt_loc.GeoLocationLat, dt_loc.GeoLocationLng);
                         // userlocation is "lat,lon" from location(); each part is formatted with
-                        // the current culture, so under a decimal comma it splits into more than
-                        // two pieces and only the first two are taken.
+                        // the invariant culture, so it splits into exactly two pieces.
                         String userCoordinates = String.Format("{0},{1}", userlocation.Split(',')[0], userlocation.Split(',')[1]);
                         // Device.OnPlatform picks iOS, Android, then Windows in that order. The
                         // Android link passes no start address, so the maps app starts from its
@@ -286,7 +285,7 @@ namespace SELLEREL {
                 if (position == null) {
                     return "error";
                 }
-                return position.Latitude.ToString()+","+ position.Longitude.ToString();
+                return position.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture)+","+ position.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception ex) {
                 _ = Task.Run(() => AnalyticsService.Report(ex));
