@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
@@ -101,7 +102,7 @@ namespace SELLEREL
                                 CustomPin Custom_pin = new CustomPin()
                                 {
                                     Type = PinType.Place,
-                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng)),
+                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture)),
                                     Label = item2.name,
                                     Address = item2.address,
                                     Id = "Xamarin",
@@ -120,7 +121,7 @@ namespace SELLEREL
                         // shows "Something went wrong".
                         map.MoveToRegion(
                              MapSpan.FromCenterAndRadius(
-                                 new Position(Convert.ToDouble(L_loc.FirstOrDefault().locations.FirstOrDefault().GeoLocationLat), Convert.ToDouble(L_loc.FirstOrDefault().locations.FirstOrDefault().GeoLocationLng)), Xamarin.Forms.Maps.Distance.FromKilometers(1500d)
+                                 new Position(Convert.ToDouble(L_loc.FirstOrDefault().locations.FirstOrDefault().GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(L_loc.FirstOrDefault().locations.FirstOrDefault().GeoLocationLng, CultureInfo.InvariantCulture)), Xamarin.Forms.Maps.Distance.FromKilometers(1500d)
                              )
                          );
                         if (PopupNavigation.Instance.PopupStack.Any())
@@ -214,7 +215,7 @@ namespace SELLEREL
 
                 if (position == null) { return "error"; }
 
-                return position.Latitude.ToString() + "," + position.Longitude.ToString();
+                return position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + position.Longitude.ToString(CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
@@ -259,7 +260,7 @@ namespace SELLEREL
                             // The same distance is computed three times per shop, for the filter,
                             // the label and the sort key. A change to the radius or unit must be
                             // made in all three.
-                            if (Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M') <= 20)
+                            if (Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M') <= 20)
                             {
                                 Location loc = new Location();
                                 loc.address = item2.address;
@@ -273,12 +274,12 @@ namespace SELLEREL
                                 loc.phone = item2.phone;
                                 // Text shown in the list, at most two decimals. Example: 3.456
                                 // becomes "3.46\nKM".
-                                loc.kms = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M').ToString("0.##") + "\nKM";
-                                loc.kms_int = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M');
+                                loc.kms = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M').ToString("0.##") + "\nKM";
+                                loc.kms_int = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M');
                                 CustomPin Custom_pin = new CustomPin()
                                 {
                                     Type = PinType.Place,
-                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng)),
+                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture)),
                                     Label = item2.name,
                                     Address = item2.address,
                                     Id = "Xamarin",
@@ -302,7 +303,7 @@ namespace SELLEREL
                         // the nearest shop with a 1 km radius.
                         map.MoveToRegion(
                              MapSpan.FromCenterAndRadius(
-                                 new Position(Convert.ToDouble(ls.Take(5).FirstOrDefault().GeoLocationLat), Convert.ToDouble(ls.Take(5).FirstOrDefault().GeoLocationLng)), Xamarin.Forms.Maps.Distance.FromKilometers(1d)
+                                 new Position(Convert.ToDouble(ls.Take(5).FirstOrDefault().GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(ls.Take(5).FirstOrDefault().GeoLocationLng, CultureInfo.InvariantCulture)), Xamarin.Forms.Maps.Distance.FromKilometers(1d)
                              )
                          );
                         if (PopupNavigation.Instance.PopupStack.Any())
@@ -419,7 +420,7 @@ namespace SELLEREL
             {
                 NotFoundPanel.IsVisible = false;
                 MainPanel.IsVisible = true;
-                if (KMS_ISVIS)
+                if (KMS_ISVIS || kms_listview.ItemsSource != null)
                 {
                     var ss = ls.OrderBy(x => x.kms_int);
                     // Only Pins is rebuilt. map.CustomPins keeps the list from the first load.
@@ -429,7 +430,7 @@ namespace SELLEREL
                         var pin = new CustomPin
                         {
                             Type = PinType.Place,
-                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item4.GeoLocationLat), Convert.ToDouble(item4.GeoLocationLng)),
+                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item4.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item4.GeoLocationLng, CultureInfo.InvariantCulture)),
                             Label = item4.name,
                             Address = item4.address,
                             Id = item4.GeoLocationLat + "," + item4.GeoLocationLng,
@@ -450,7 +451,7 @@ namespace SELLEREL
                         var pin = new CustomPin
                         {
                             Type = PinType.Place,
-                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item4.GeoLocationLat), Convert.ToDouble(item4.GeoLocationLng)),
+                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(item4.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item4.GeoLocationLng, CultureInfo.InvariantCulture)),
                             Label = item4.name,
                             Address = item4.address,
                             Id = item4.GeoLocationLat + "," + item4.GeoLocationLng,
@@ -518,7 +519,7 @@ namespace SELLEREL
                     // when no shop is found.
                     map.MoveToRegion(
                         MapSpan.FromCenterAndRadius(
-                            new Position(Convert.ToDouble(loc_result.Split(',')[0]), Convert.ToDouble(loc_result.Split(',')[1])), Xamarin.Forms.Maps.Distance.FromKilometers(1d)
+                            new Position(Convert.ToDouble(loc_result.Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.Split(',')[1], CultureInfo.InvariantCulture)), Xamarin.Forms.Maps.Distance.FromKilometers(1d)
                         )
                     );
                     // The fetch comes after the GPS step here, unlike in load_kms.
@@ -529,7 +530,7 @@ namespace SELLEREL
                     {
                         foreach (var item2 in item.locations)
                         {
-                            if (Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M') <= 3)
+                            if (Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M') <= 3)
                             {
                                 Location loc = new Location();
                                 loc.address = item2.address;
@@ -541,8 +542,8 @@ namespace SELLEREL
                                 loc.pdfnames = item2.pdfnames;
                                 loc.pdfs = item2.pdfs;
                                 loc.phone = item2.phone;
-                                loc.kms = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M').ToString("0.##") + "\nKM";
-                                loc.kms_int = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0]), Convert.ToDouble(loc_result.ToString().Split(',')[1]), Convert.ToDouble(item2.GeoLocationLat), Convert.ToDouble(item2.GeoLocationLng), 'M');
+                                loc.kms = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M').ToString("0.##") + "\nKM";
+                                loc.kms_int = Distance(Convert.ToDouble(loc_result.ToString().Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(loc_result.ToString().Split(',')[1], CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLat, CultureInfo.InvariantCulture), Convert.ToDouble(item2.GeoLocationLng, CultureInfo.InvariantCulture), 'M');
                                 Location_dt.Add(loc);
                             }
                         }
