@@ -170,7 +170,7 @@ namespace SELLEREL
                         // loads leave MainGrid hidden behind the message popup.
                         MainGrid.IsVisible = true;
 
-                        if (PopupNavigation.Instance.PopupStack.Any())
+                        if (PopupNavigation.Instance.PopupStack.Contains(page))
                         {
                             await Navigation.PopAllPopupAsync();
                         }
