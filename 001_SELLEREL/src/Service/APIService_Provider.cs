@@ -102,6 +102,8 @@ namespace SELLEREL.Service
             HttpResponseMessage response = await httpClient.PutAsync(uri, content);
 
             await HandleResponse(response);
+            if (!response.IsSuccessStatusCode)
+                return default(TResult);
             string serialized = await response.Content.ReadAsStringAsync();
 
             return await Task.Run(() => JsonConvert.DeserializeObject<TResult>(serialized, _serializerSettings));
@@ -160,7 +162,9 @@ namespace SELLEREL.Service
             var httpClient = new HttpClient(new HttpClientHandler());
 
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            if (string.IsNullOrEmpty(token))
+            if (!string.IsNullOrEmpty(token))
+                httpClient.DefaultRequestHeaders.Add("Authorization", token);
+            else
                 httpClient.DefaultRequestHeaders.Add("Authorization", r.token_ref());
             return httpClient;
         }
