@@ -23,9 +23,10 @@ namespace SELLEREL
         /// </summary>
         async void country_done_tap(object sender, System.EventArgs e)
         {
-            // Throws if nothing is selected, because this cast and the next line run before the
-            // try block, so the exception is not caught or reported here.
+            // Nothing is done if no country is selected, because this cast and the next line run
+            // before the try block.
             var SelectedItem = (get_country_cls)ListView2.SelectedItem;
+            if (SelectedItem == null) return;
             b1_Countrylbl.Text = SelectedItem.CountryName.ToUpper();
             if (cty_code.Text == null || cty_code.Text == "")
             {
@@ -206,6 +207,15 @@ namespace SELLEREL
                                 await Navigation.PopAllPopupAsync();
                             }
                         }
+                    }
+                    else
+                    {
+                        if (PopupNavigation.Instance.PopupStack.Any())
+                        {
+                            await Navigation.PopAllPopupAsync();
+                        }
+                        var display = new no_internet("Something went wrong");
+                        await Navigation.PushPopupAsync(display);
                     }
                 }
                 else
