@@ -1002,12 +1002,12 @@ namespace SELLEREL
 
         protected override bool OnBackButtonPressed()
         {
-            // Puts Addto_Bag at the bottom of the stack before popping this page. Returning false
-            // leaves the back press marked unhandled.
+            // Puts Addto_Bag at the bottom of the stack before popping this page. Returning true
+            // marks the back press as handled.
             Navigation.InsertPageBefore(new Addto_Bag(), Navigation.NavigationStack[0]);
            
             _ = Navigation.PopAsync();
-            return false;
+            return true;
 
         }
 
