@@ -250,14 +250,14 @@ namespace SELLEREL
         protected override bool OnBackButtonPressed()
         {
             // Navigation is queued on the main thread because the override has to return
-            // synchronously. The base result is still returned, so the platform's own back
-            // handling runs alongside the queued push.
+            // synchronously. True is returned, so the platform's own back handling does not
+            // also pop the page.
             Device.BeginInvokeOnMainThread(async () =>
             {
                 await this.Navigation.PushAsync(new order_summary(), false);
                 this.Navigation.RemovePage(this);
             });
-            return base.OnBackButtonPressed();
+            return true;
         }
         void address_tap(object sender, EventArgs e)
         {
@@ -506,6 +506,10 @@ namespace SELLEREL
                         }
                         else
                         {
+                            if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
+                            {
+                                await this.Navigation.PopAllPopupAsync();
+                            }
                             no_internet ex = new no_internet("Something went wrong");
                             await this.Navigation.PushPopupAsync(ex);
                         }
