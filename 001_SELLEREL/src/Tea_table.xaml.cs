@@ -99,7 +99,7 @@ namespace SELLEREL
 		protected override bool OnBackButtonPressed()
 		{
 			Navigation.RemovePage(this);
-			return base.OnBackButtonPressed();
+			return true;
 		}
 
 		private async void categoer_img_tap(object sender, EventArgs e)
@@ -126,7 +126,7 @@ namespace SELLEREL
 				ex.Report();
 				// On the default title, a failed tap does nothing further; any other title retries
 				// the same navigation.
-				if (Title_lbl.Text != "FOR THE TEA TABLE")
+				if (Title_lbl.Text != "FOR THE TEA TABLE" && I?.TeaName != null)
 				{
 					if (I.TeaName.ToLower() == "tea accessories")
 					{
