@@ -405,10 +405,10 @@ namespace SELLEREL
                                 add_select_all = false;
                             }
                             var loop_list1 = new final_refine() { Count = item1.Count, Label = item1.Label, Value = item1.Value, FacetName = loop_list.FacetName, FacetQuery = loop_list.FacetQuery, imgsrc = "check.png", is_vis_title = false, is_vis_sub_title = true, txt_clr = Color.FromHex("#efdaa4") };
-                            // Options are de-duplicated by Label alone, across all facets, so an
-                            // option whose label already appears under another facet is not added
-                            // again.
-                            if (!FacetOption_dt.Where(c => c.Label == item1.Label).Any()) FacetOption_dt.Add(loop_list1);
+                            // Options are de-duplicated by Label within their own facet, so an
+                            // option whose label already appears under another facet is still
+                            // added.
+                            if (!FacetOption_dt.Where(c => c.Label == item1.Label && c.FacetQuery == loop_list.FacetQuery).Any()) FacetOption_dt.Add(loop_list1);
                         }
                     }
                     Refine_listview.ItemsSource = FacetOption_dt;
