@@ -98,6 +98,8 @@ namespace SELLEREL
                             x.imgsrc = "check_yellow.png";
                             x.txt_clr = Color.FromHex("#F3C949");
                         }
+                        vr1.imgsrc = "check_yellow.png";
+                        vr1.txt_clr = Color.FromHex("#F3C949");
                     }
                     else
                     {
@@ -116,6 +118,8 @@ namespace SELLEREL
                             x.imgsrc = "check.png";
                             x.txt_clr = Color.FromHex("#efdaa4");
                         }
+                        vr1.imgsrc = "check.png";
+                        vr1.txt_clr = Color.FromHex("#efdaa4");
 
                         refine_search_str = "";
 
@@ -318,7 +322,7 @@ namespace SELLEREL
             main_layout.IsVisible = false;
             // Spaces become "+" for the query string; the main layout is hidden first so the
             // search branch is chosen below.
-            search_str = enter_search.Text.Replace(' ', '+');
+            search_str = (enter_search.Text ?? "").Replace(' ', '+');
             await refresh_listAsync_for_search();
 
         }
