@@ -67,9 +67,11 @@ namespace SELLEREL
                     if (refine_search_str != "")
                     {
                         loose_listview.Header = main_stack_main;
-                        // With refine filters the query drops both the search text and the
-                        // category part, so the filters alone decide the results.
-                        api_url = App.Api + "api/jsonproducts?" + "&SortBy=" + api_order + refine_search_str + "&pageNum=1";
+                        // With refine filters the query keeps the search text or the category
+                        // part and adds the filters to it.
+                        api_url = (search_str != "" || main_layout.IsVisible == false)
+                            ? App.Api + "api/jsonproducts?q=" + search_str + " " + "&SortBy=" + api_order + refine_search_str + "&pageNum=1"
+                            : App.Api + main_api_part + "&SortBy=" + api_order + refine_search_str + "&pageNum=1";
                     }
                     else
                     {
@@ -166,9 +168,9 @@ namespace SELLEREL
 									}
 									else
 									{
-										// Shows the text of the variant in the cart; throws if
-										// that variant is no longer in the product's variant list.
-										show = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault().VariantText;
+										// Shows the text of the variant in the cart, or the quantity
+										// if that variant is no longer in the product's variant list.
+										show = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.VariantText ?? "QTY   " + qury.FirstOrDefault().LineQuantity.ToString();
 									}
 									new_pdt.grms_lbl_text = show;
 									new_pdt.VariantId = qury.FirstOrDefault().LineVariantId;
