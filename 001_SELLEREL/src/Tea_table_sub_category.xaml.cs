@@ -421,6 +421,9 @@ namespace SELLEREL
                 }
                 catch (Exception asa)
                 {
+                    isLoading = false;
+                    if (loadMore)
+                        i--;
                     if (PopupNavigation.Instance.PopupStack.Any())
                     {
                         await Navigation.PopAllPopupAsync(true);
