@@ -19,7 +19,7 @@ namespace SELLEREL
             videoPlayer_grid.WidthRequest = n.width_req;
             vid_place.HeightRequest = n.width_req;
             videoPlayer.WidthRequest = n.width_req;
-            if (n.VideoLink != "")
+            if (!String.IsNullOrEmpty(n.VideoLink))
             {
                 img_grid.IsVisible = false;
                 videoPlayer_grid.IsVisible = true;
@@ -177,7 +177,7 @@ namespace SELLEREL
             if (await Utils.CheckPermissions(Plugin.Permissions.Abstractions.Permission.Storage))
             {
                 var a = (model.api_cls.news_api_cls.News)img_head.BindingContext;
-                string bannerImage = a.Image;
+                string bannerImage = a?.Image;
                 DependencyService.Get<interface_dependancy.IShare>().Share_local(title.Text.ToUpper(), desc.Text,img_head.Source);
             }
         }
