@@ -24,7 +24,7 @@ namespace SELLEREL
         {
             this.Navigation.RemovePage(this);
 
-            return base.OnBackButtonPressed();
+            return true;
         }
     }
 }
