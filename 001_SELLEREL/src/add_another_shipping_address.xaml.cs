@@ -387,9 +387,9 @@ namespace SELLEREL
                     if ((CrossConnectivity.Current.IsConnected ? "Connected" : "No Connection") == "Connected")
                     { 
                         string m = "";
-                        // Only a null ADDR_ID creates a new address. Any other value, including an
-                        // empty string, goes to edit_address1 with that value as AddressId.
-                        if (ADDR_ID == null)
+                        // A null or empty ADDR_ID creates a new address. Any other value goes to
+                        // edit_address1 with that value as AddressId.
+                        if (string.IsNullOrEmpty(ADDR_ID))
                         {
                             m = await add_address1();
                         }
@@ -518,8 +518,8 @@ namespace SELLEREL
             edit_addr.Country = b1_Countrylbl.Text.Trim();
             edit_addr.Zip = b1_postal_code.Text.Trim();
             edit_addr.Address1 = b1_addr_line1.Text.Trim();
-            edit_addr.Address2 = b1_addr_line2.Text.Trim();
-            edit_addr.State = b1_state.Text.Trim();
+            edit_addr.Address2 = b1_addr_line2.Text?.Trim();
+            edit_addr.State = b1_state.Text?.Trim();
             edit_addr.City = b1_city.Text.Trim();
 
             edit_addr.CountryCode2 = dt_country.Where(x => x.CountryName.ToLower() == b1_Countrylbl.Text.ToLower()).ToList().FirstOrDefault().CountryCode2;
