@@ -383,7 +383,7 @@ namespace SELLEREL
                             product_dt.Add(product);
                             loose_listview.ItemsSource = product_dt;
                             // The loading popup is closed after the first tea arrives; with no
-                            // favourites at all this loop never runs and the popup stays open.
+                            // favourites at all this loop never runs and the check below closes it.
                             if (PopupNavigation.Instance.PopupStack.Any())
                             {
                                 await Navigation.PopAllPopupAsync(true);
@@ -391,6 +391,15 @@ namespace SELLEREL
                         }
                     }
 
+                    if (product_dt.Count == 0)
+                    {
+                        if (PopupNavigation.Instance.PopupStack.Any())
+                        {
+                            await Navigation.PopAllPopupAsync(true);
+                        }
+                        main_layout.IsVisible = false;
+                        error_stack.IsVisible = true;
+                    }
 
                     return;
                 }
@@ -518,8 +527,8 @@ namespace SELLEREL
         #region share
 
         /// <summary>
-        /// Share always uses the first tea in product_dt, not the tapped one, and on an empty list
-        /// FirstOrDefault is null, which the catch only reports.
+        /// Share uses the tapped tea from the sender's binding context; a missing context is
+        /// only reported by the catch.
         /// </summary>
         private async void share_Tapped(object sender, EventArgs e)
         {
@@ -529,8 +538,9 @@ namespace SELLEREL
             try
             {
 
+                Product tapped = (Product)((BindableObject)sender).BindingContext;
                 Image im = new Image();
-                im.Source = product_dt.FirstOrDefault().image;
+                im.Source = tapped.image;
                 
                 // Sharing goes ahead only after storage permission is granted; a denial does
                 // nothing.
@@ -541,9 +551,9 @@ namespace SELLEREL
                     DependencyService.Get<IShare>().Share_local("Hello,"
                         + Environment.NewLine + " ", " "
                         + Environment.NewLine + "I would like to share the following BELVEVO Tea item with you "
-                        + product_dt.FirstOrDefault().name
+                        + tapped.name
                         + "." + Environment.NewLine + "Link: "
-                        + product_dt.FirstOrDefault().link
+                        + tapped.link
                         + Environment.NewLine
                         + Environment.NewLine
                         + Environment.NewLine
