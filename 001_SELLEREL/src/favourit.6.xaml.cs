@@ -36,6 +36,7 @@ namespace SELLEREL
         private int previewddl_gram;
         int arrow_tap = 1;
         string detele_favid;
+        private bool syncing_favourites;
         public favourit()
         {
             InitializeComponent();
@@ -637,11 +638,11 @@ namespace SELLEREL
 
             Busy.Status(false);
             // get_quantities and last_viewed read the store as it is now. Onloadmethod syncs from
-            // the server afterwards and calls get_favourites again, which repeats the whole
-            // sequence.
+            // the server afterwards and calls get_favourites again, which then skips the sync.
             get_quantities();
             last_viewed();
-            Onloadmethod();
+            if (!syncing_favourites)
+                Onloadmethod();
 
 
         }
@@ -688,10 +689,10 @@ namespace SELLEREL
                     int number_of_cups = Int32.Parse(match.Value);
 
                     result = result.Replace(" ", "");
-                    // Convert.ToChar(string) accepts only a one-character string, so a number of
-                    // 10 or more throws here. For example, "Mug 4 Cups" becomes "Mug4Cups", and
-                    // splitting on '4' leaves "Mug".
-                    var spilt = result.Split(Convert.ToChar(number_of_cups.ToString()));
+                    // The whole number text is used as the separator, so numbers of any length
+                    // work. For example, "Mug 4 Cups" becomes "Mug4Cups", and
+                    // splitting on "4" leaves "Mug".
+                    var spilt = result.Split(new[] { number_of_cups.ToString() }, StringSplitOptions.None);
                     string last_string = spilt[0];
                     Debug.WriteLine("last string>>>>>>" + last_string);
                     last_string = last_string.ToLower();
@@ -844,7 +845,7 @@ namespace SELLEREL
                     int number_of_cups = Int32.Parse(match.Value);
 
                     result = result.Replace(" ", "");
-                    var spilt = result.Split(Convert.ToChar(number_of_cups.ToString()));
+                    var spilt = result.Split(new[] { number_of_cups.ToString() }, StringSplitOptions.None);
                     string last_string = spilt[0];
                     Debug.WriteLine("last string>>>>>>" + last_string);
                     last_string = last_string.ToLower();
@@ -1394,9 +1395,11 @@ namespace SELLEREL
                     });
 
                 }
-                // get_favourites calls Onloadmethod again at its end, so while online each sync is
-                // followed by another sync.
+                // The flag keeps get_favourites from starting another sync while it rebuilds the
+                // page.
+                syncing_favourites = true;
                 get_favourites();
+                syncing_favourites = false;
             }
         }
 
