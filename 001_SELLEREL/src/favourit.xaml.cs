@@ -106,7 +106,7 @@ namespace SELLEREL
                             no_internet delete_popup = new no_internet("Invalid Email Address or Password");
                             await Navigation.PushPopupAsync(delete_popup);
                         }
-                        else if (result.ReturnData.Contains("[]"))
+                        else if (past_booking_popup.Length == 0)
                         {
                             this.main_layout.IsVisible = false;
                             this.error_stack.IsVisible = true;
