@@ -236,9 +236,9 @@ namespace SELLEREL.model.api_cls
                 set
                 {
                     isPlugged = value;
-                    // The notice names IsNotPlugged, not IsPlugged, so a binding on IsPlugged will
-                    // not refresh when this value is set.
-                    PropertyChanged(this, new PropertyChangedEventArgs("IsNotPlugged"));
+                    // The notice names IsPlugged, so a binding on IsPlugged refreshes when this
+                    // value is set.
+                    PropertyChanged(this, new PropertyChangedEventArgs(nameof(IsPlugged)));
                 }
             }
         }
