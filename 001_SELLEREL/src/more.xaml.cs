@@ -31,7 +31,7 @@ namespace SELLEREL
         {
             Navigation.RemovePage(this);
 
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         /// <summary>
