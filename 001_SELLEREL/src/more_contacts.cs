@@ -128,11 +128,11 @@ namespace SELLEREL
                     await Navigation.PushPopupAsync(p);
                 }
 
-                // Closes the loading popup on success. When an error popup was pushed above, this
-                // also removes that error popup immediately.
-                if (PopupNavigation.Instance.PopupStack.Any())
+                // Closes the loading popup on success. When an error popup was pushed above, the
+                // loading popup is already gone and the error popup stays.
+                if (PopupNavigation.Instance.PopupStack.Contains(page))
                 {
-                    await Navigation.PopAllPopupAsync();
+                    await PopupNavigation.Instance.RemovePageAsync(page);
                 }
             }
             catch (Exception ex)
