@@ -100,8 +100,8 @@ namespace SELLEREL
                     LineBreakMode = LineBreakMode.TailTruncation,
                 };
 
-                // The fee is printed with ".00" appended, so a fee of 5 shows as "S$5.00".
-                st.Text = "S$" + shipping_fee.ToString() + ".00";
+                // The fee is printed with two decimals, so a fee of 5 shows as "S$5.00".
+                st.Text = "S$" + shipping_fee.ToString("0.00");
                 g1.Children.Add(l, 0, 0);
                 g1.Children.Add(st, 1, 0);
 
