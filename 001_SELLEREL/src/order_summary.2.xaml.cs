@@ -710,9 +710,9 @@ namespace SELLEREL
         protected override bool OnBackButtonPressed()
         {
             // The hardware back button takes the same path as the on-screen back action. MainPage
-            // is swapped before the base result is returned.
+            // is swapped and the press is reported as handled.
             Application.Current.MainPage = new NavigationPage(new Mainpage3(false));
-            return base.OnBackButtonPressed();
+            return true;
         }
 
 
