@@ -32,8 +32,8 @@ namespace SELLEREL.Droid.cust_render
 
             if (HL_extension == null) return;
 
-            // Legacy mode keeps the older HTML spacing between blocks; a null Text throws here.
-            Control.SetText(Html.FromHtml(((Label)HL_extension).Text.ToString(), FromHtmlOptions.ModeLegacy), (TextView.BufferType.Spannable));
+            // Legacy mode keeps the older HTML spacing between blocks; a null Text is treated as empty.
+            Control.SetText(Html.FromHtml((((Label)HL_extension).Text ?? string.Empty).ToString(), FromHtmlOptions.ModeLegacy), (TextView.BufferType.Spannable));
         }
     }
 }
