@@ -31,9 +31,9 @@ namespace SELLEREL
     
         protected override bool OnBackButtonPressed()
         {
-            // The page removes itself from the stack before the default back handling runs.
+            // The page removes itself from the stack and reports the back press as handled.
             Navigation.RemovePage(this);
-            return base.OnBackButtonPressed();
+            return true;
         }
         async void Find_a_Gift_AppearingAsync()
         {

@@ -181,10 +181,10 @@ namespace SELLEREL
 
             protected override bool OnBackButtonPressed()
         {
-            // Removes this page from the stack before the default back handling runs.
+            // Removes this page from the stack and reports the back press as handled.
             Navigation.RemovePage(this);
             
-            return base.OnBackButtonPressed();
+            return true;
 
         }
         private void backbutton_click(object sender, EventArgs e)

@@ -43,7 +43,7 @@ namespace SELLEREL
         {
             Navigation.RemovePage(this);
 
-            return base.OnBackButtonPressed();
+            return true;
         }
 
 

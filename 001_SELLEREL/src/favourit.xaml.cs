@@ -262,7 +262,7 @@ namespace SELLEREL
             // The page removes itself from the navigation stack, so returning to it builds a new
             // instance.
             Navigation.RemovePage(this);
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         private void backbutton_click(object sender, EventArgs e)
