@@ -164,9 +164,9 @@ namespace SELLEREL
                         }
 
                         f.is_vis_title = false; f.is_vis_sub_title = true;
-                        // Options are deduplicated by label across all facets, so two facets with
-                        // an option of the same label show only the first.
-                        var data_already_existst = FacetOption_dt.Where(c => c.Label == i.Label).Any();
+                        // Options are deduplicated by label within their own facet, so two facets
+                        // with an option of the same label both show it.
+                        var data_already_existst = FacetOption_dt.Where(c => c.Label == i.Label && c.FacetQuery == f.FacetQuery).Any();
                         if (!data_already_existst)
                         {
 
