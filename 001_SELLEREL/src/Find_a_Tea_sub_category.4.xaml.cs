@@ -399,12 +399,12 @@ namespace SELLEREL
                                 // "&type=black,green".
                                 if (refine_search_str.Substring(refine_search_str.Length - 1) == "=")
                                 {
-                                    refine_search_str = refine_search_str + f_opt;
+                                    refine_search_str = refine_search_str + System.Net.WebUtility.UrlEncode(f_opt);
                                     a.Add(Mytext);
                                 }
                                 else
                                 {
-                                    refine_search_str = refine_search_str + "," + f_opt;
+                                    refine_search_str = refine_search_str + "," + System.Net.WebUtility.UrlEncode(f_opt);
                                     a.Add(Mytext);
                                 }
                             }

@@ -202,7 +202,7 @@ namespace SELLEREL
                         // itself.
                         if (x.Label != "Select All")
                         {
-                            refine_search_str += x.Label;
+                            refine_search_str += System.Net.WebUtility.UrlEncode(x.Label);
                             a.Add(x.Label);
                         }
                     }
@@ -210,7 +210,7 @@ namespace SELLEREL
                     {
                         if (x.Label != "Select All")
                         {
-                            refine_search_str = refine_search_str + "," + x.Label;
+                            refine_search_str = refine_search_str + "," + System.Net.WebUtility.UrlEncode(x.Label);
                             a.Add(x.Label);
                         }
                     }
