@@ -440,7 +440,9 @@ namespace SELLEREL
                 }
                 catch (Exception)
                 {
-
+                    isLoading = false;
+                    if (loadMore)
+                        i--;
                     if (PopupNavigation.Instance.PopupStack.Any())
                     {
                         await Navigation.PopAllPopupAsync();
