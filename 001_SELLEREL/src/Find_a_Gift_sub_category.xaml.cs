@@ -415,7 +415,7 @@ namespace SELLEREL
                                         }
                                         else
                                         {
-                                            grm_var = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault().VariantText;
+                                            grm_var = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.VariantText ?? "QTY   " + qury.FirstOrDefault().LineQuantity;
                                         }
                                         m.grms_lbl_text = grm_var;
                                         m.VariantId = qury.FirstOrDefault().LineVariantId;

@@ -387,10 +387,9 @@ namespace SELLEREL
                                 }
                                 else
                                 {
-                                    // This assumes the cart's variant id exists in this product's
-                                    // Variants. If it does not, FirstOrDefault returns null and
-                                    // the dereference throws, which the catch below handles.
-                                    sample_txt = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault().VariantText;
+                                    // If the cart's variant id is no longer in this product's
+                                    // Variants, the quantity is shown instead.
+                                    sample_txt = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.VariantText ?? "QTY   " + qury.FirstOrDefault().LineQuantity.ToString();
                                 }
                                 f.grms_lbl_text = sample_txt;
                                 f.VariantId = qury.FirstOrDefault().LineVariantId;

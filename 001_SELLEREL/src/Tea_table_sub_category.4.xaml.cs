@@ -464,7 +464,7 @@ namespace SELLEREL
                                         }
                                         else
                                         {
-                                            get_grams_lbl_text = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault().VariantText;
+                                            get_grams_lbl_text = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.VariantText ?? "QTY   " + qury.FirstOrDefault().LineQuantity;
                                         }
 
                                         itemm.grms_lbl_text = get_grams_lbl_text;

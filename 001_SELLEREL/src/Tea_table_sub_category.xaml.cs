@@ -372,7 +372,7 @@ namespace SELLEREL
                                 }
                                 else
                                 {
-                                    w = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault().VariantText;
+                                    w = item.Variants.Where(x => x.VariantId == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.VariantText ?? "QTY   " + qury.FirstOrDefault().LineQuantity;
                                 }
 
                                 c.grms_lbl_text = w;

@@ -220,9 +220,9 @@ namespace SELLEREL
                             else
                             {
                                 // This takes the Name of the first variant whose ID equals the
-                                // cart line's variant ID. If no variant matches, FirstOrDefault
-                                // yields null, and the exception goes to the catch block below.
-                                res = RootObject.Variants.Where(x => x.ID == qury.FirstOrDefault().LineVariantId).FirstOrDefault().Name;
+                                // cart line's variant ID, and the label is left empty if no
+                                // variant matches.
+                                res = RootObject.Variants.Where(x => x.ID == qury.FirstOrDefault().LineVariantId).FirstOrDefault()?.Name ?? "";
 
                             }
 
