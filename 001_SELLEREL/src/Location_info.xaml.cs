@@ -92,8 +92,8 @@ namespace SELLEREL {
                         // dt_loc stays null, nothing is shown, but the detail panel still becomes
                         // visible and the popup is closed.
                         foreach (var item in locations.GeoLocation) {
-                            if (item.locations.Where(x => Convert.ToDouble(x.GeoLocationLat) == LATITUDE && Convert.ToDouble(x.GeoLocationLng) == LONGITUDE).Any()) {
-                                dt_loc = item.locations.Where(x => Convert.ToDouble(x.GeoLocationLat) == LATITUDE && Convert.ToDouble(x.GeoLocationLng) == LONGITUDE).FirstOrDefault();
+                            if (item.locations.Where(x => Convert.ToDouble(x.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture) == LATITUDE && Convert.ToDouble(x.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture) == LONGITUDE).Any()) {
+                                dt_loc = item.locations.Where(x => Convert.ToDouble(x.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture) == LATITUDE && Convert.ToDouble(x.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture) == LONGITUDE).FirstOrDefault();
                                 Title_lbl.Text = dt_loc.name.ToUpper();
                                 TITLE_share= dt_loc.name.ToUpper();
                                 text_share = dt_loc.address;
@@ -114,7 +114,7 @@ namespace SELLEREL {
                                 };
                                 CustomPin pin = new CustomPin {
                                     Type = Xamarin.Forms.Maps.PinType.Generic,                                    
-                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat),Convert.ToDouble(dt_loc.GeoLocationLng)),
+                                    Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture),Convert.ToDouble(dt_loc.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture)),
                                     Label = dt_loc.name,
                                     Address = dt_loc.address,
                                     Id = "Xamarin",
@@ -127,7 +127,7 @@ namespace SELLEREL {
                                 map.CustomPins = cp;
                                 map_stack.Children.Add(map);
                                 // This path zooms to an 80 m radius, the path below to 50 m.
-                                map.MoveToRegion(Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat), Convert.ToDouble(dt_loc.GeoLocationLng)), Xamarin.Forms.Maps.Distance.FromMeters(80)));
+                                map.MoveToRegion(Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(dt_loc.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture)), Xamarin.Forms.Maps.Distance.FromMeters(80)));
                                 break;
                             }
                         }
@@ -150,7 +150,7 @@ namespace SELLEREL {
                         };
                         CustomPin pin = new CustomPin {
                             Type = Xamarin.Forms.Maps.PinType.Generic,
-                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat), Convert.ToDouble(dt_loc.GeoLocationLng)),
+                            Position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(dt_loc.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture)),
                             Label = dt_loc.name,
                             Address = dt_loc.address,
                             Id = "Xamarin",
@@ -160,7 +160,7 @@ namespace SELLEREL {
                         map.Pins.Add(pin);
                         map.CustomPins = cp;
                         map_stack.Children.Add(map);
-                        map.MoveToRegion(Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat), Convert.ToDouble(dt_loc.GeoLocationLng)), Xamarin.Forms.Maps.Distance.FromMeters(50)));
+                        map.MoveToRegion(Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(Convert.ToDouble(dt_loc.GeoLocationLat, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(dt_loc.GeoLocationLng, System.Globalization.CultureInfo.InvariantCulture)), Xamarin.Forms.Maps.Distance.FromMeters(50)));
                     }
                     deatil_stack.IsVisible = true;
 
