@@ -209,6 +209,7 @@ namespace SELLEREL.Tests
             Assert.Contains("Removed from Favourites", Tap(app, "favourite2.png", "Midnight Chai"));
             Assert.DoesNotContain("Midnight Chai", app.Run("wait 3"));
             Assert.Equal(new[] { "1002", "4001" }, m.Wishlist.Select(w => w.ProductId));
+            Assert.DoesNotContain("the app closes", app.Run("back"));
         }
 
         [Fact]

@@ -83,6 +83,8 @@ namespace SELLEREL.Tests
             app.Tap("collections.jpg");
             Assert.Contains("== Find_a_Tea_view_all_collection", app.Last);
             Assert.Contains("signature.jpg", app.Last);
+            Assert.Contains("== Find_a_Tea ==", app.Run("back"));
+            app.Tap("collections.jpg");
             app.Tap("heritage.jpg");
             Assert.Contains("HERITAGE COLLECTION", app.Last);
             Assert.Equal(new[] { "Darjeeling First Flush", "Jasmine Pearl", "Jasmine Tea Bags", "Silver Needle" }, Rows(app.Last));

@@ -17,7 +17,9 @@ namespace SELLEREL.Tests
                 ("location.jpg", "== Location1"), ("more.jpg", "== more") })
             {
                 Assert.Contains(page, app.Tap(tile));
-                Assert.Contains("== Mainpage3", app.Run("back"));
+                var home = app.Run("back");
+                Assert.Contains("== Mainpage3", home);
+                Assert.DoesNotContain("the app closes", home);   // the page takes the press once
             }
             Assert.Contains("== popup Favourite_no_account_popup", app.Tap("favourites.jpg"));   // a guest's favourites
         }
@@ -34,6 +36,30 @@ namespace SELLEREL.Tests
                 Assert.Contains("Please check your internet connection", app.Last);
                 Assert.Contains("== popup no_internet", app.Run("back"));
                 Assert.Contains("list: 0 rows", app.Tap("close5.png"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SELLEREL_CONNECTIVITY", before);
+            }
+        }
+
+        [Fact]
+        public void A_page_opened_once_the_connection_is_lost_says_so()
+        {
+            var app = AppSession.Start();
+            var before = Environment.GetEnvironmentVariable("SELLEREL_CONNECTIVITY");
+            try
+            {
+                foreach (var (tile, link) in new[] { ("more.jpg", "CONTACT US"), ("find-a-tea.jpg", "collections.jpg") })
+                {
+                    app.Tap(tile);
+                    Environment.SetEnvironmentVariable("SELLEREL_CONNECTIVITY", "none");
+                    Assert.Contains("Please check your internet connection", app.Tap(link));
+                    Environment.SetEnvironmentVariable("SELLEREL_CONNECTIVITY", before);
+                    app.Tap("close5.png");
+                    app.Run("back");
+                    app.Run("back");
+                }
             }
             finally
             {
