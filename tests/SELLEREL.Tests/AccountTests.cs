@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>The account (issue 6): sign in and out, register, forgot and change password, my account, profile,
+    /// <summary>The account: sign in and out, register, forgot and change password, my account, profile,
     /// shipping addresses and the loyalty page.</summary>
     public class AccountTests
     {

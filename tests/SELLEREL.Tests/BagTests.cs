@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>The bag (issue 7): order_summary and its changes, personal message, gift, reward, the gate to
+    /// <summary>The bag: order_summary and its changes, personal message, gift, reward, the gate to
     /// checkout, and the favourites page. Each test signs in a fresh member of its own (a copy of the seeded
     /// member, made in the store as setup) whose bag and favourites it sets in the store.</summary>
     public class BagTests

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>Checkout (issue 8): shipping details, delivery or self-collection, promotion code, payment, receipt,
+    /// <summary>Checkout: shipping details, delivery or self-collection, promotion code, payment, receipt,
     /// order history. Each test registers its own member with a bag on the stand-in, then signs in on the screen.</summary>
     public class CheckoutTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>Find a Tea (issue 4): groups and varieties, view-all collections, product lists (sort, refine, search,
+    /// <summary>Find a Tea: groups and varieties, view-all collections, product lists (sort, refine, search,
     /// paging), favourite and add-to-bag from a row, product detail.</summary>
     public class FindATeaTests
     {

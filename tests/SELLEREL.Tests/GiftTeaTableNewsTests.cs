@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>Find a Gift, For the Tea Table, gift detail and News (issue 5), through the text screen.</summary>
+    /// <summary>Find a Gift, For the Tea Table, gift detail and News, through the text screen.</summary>
     public class GiftTeaTableNewsTests
     {
         const string Sam = "sam.lee@example.com";

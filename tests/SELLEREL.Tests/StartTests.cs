@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>The start (issue 3): home page, bottom bar, connection and version popups.</summary>
+    /// <summary>The start: home page, bottom bar, connection and version popups.</summary>
     public class StartTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SELLEREL.Tests
 {
-    /// <summary>Store finder, store list and map, store detail, More's information pages and the contact form (issue 9).</summary>
+    /// <summary>Store finder, store list and map, store detail, More's information pages and the contact form.</summary>
     public class StoresMoreTests
     {
         /// <summary>Runs the action with the device at the given position ("lat,lng"; null: no fix).</summary>
