@@ -598,22 +598,22 @@ namespace SELLEREL
 			};
 
 			//item templates
-			var loose_loader = new gm { root = this };
+			var loose_loader = new LooseTemplateLoader { root = this };
 			var loose_template = new DataTemplate(loose_loader.LoadDataTemplate);
 			loose_loader.parentValues = new object[] { loose_template, loose_listview, loose_list_stack, content_stack, outer_content_stack, main_layout, page_grid, content_grid, this };
 			loose_listview.ItemTemplate = loose_template;
 
-			var grams_loader = new gn { root = this };
+			var grams_loader = new GramsTemplateLoader { root = this };
 			var grams_template = new DataTemplate(grams_loader.LoadDataTemplate);
 			grams_loader.parentValues = new object[] { grams_template, ListView1, grams_stack, list_grams, main_layout, page_grid, content_grid, this };
 			ListView1.ItemTemplate = grams_template;
 
-			var price_loader = new go { root = this };
+			var price_loader = new PriceTemplateLoader { root = this };
 			var price_template = new DataTemplate(price_loader.LoadDataTemplate);
 			price_loader.parentValues = new object[] { price_template, ListView2, price_stack, short_list, main_layout, page_grid, content_grid, this };
 			ListView2.ItemTemplate = price_template;
 
-			var refine_loader = new gp { root = this };
+			var refine_loader = new RefineTemplateLoader { root = this };
 			var refine_template = new DataTemplate(refine_loader.LoadDataTemplate);
 			refine_loader.parentValues = new object[] { refine_template, Refine_listview, main_search_layout, page_grid, content_grid, this };
 			Refine_listview.ItemTemplate = refine_template;

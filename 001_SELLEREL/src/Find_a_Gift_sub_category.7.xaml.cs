@@ -15,7 +15,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the product list (loose_listview): each row is LoadDataTemplate's.
         /// </summary>
-        private sealed class gm
+        private sealed class LooseTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Gift_sub_category root;

@@ -13,7 +13,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the weight list (ListView1): one CreateGramsItemTemplate row.
         /// </summary>
-        private sealed class gn
+        private sealed class GramsTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Gift_sub_category root;
@@ -24,7 +24,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the sort list (ListView2): one CreateShortItemTemplate row.
         /// </summary>
-        private sealed class go
+        private sealed class PriceTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Gift_sub_category root;
@@ -33,11 +33,11 @@ namespace SELLEREL
         }
 
         /// <summary>
-        /// Row loader of the refine list (Refine_listview), as Tea_table_sub_category's tp: a
+        /// Row loader of the refine list (Refine_listview), as Tea_table_sub_category's RefineTemplateLoader: a
         /// header row (FacetName and arrow, tapped into popular_searches_up_down_arrow) and a
         /// checkbox row (imgsrc tapped into check_sub_list, Label in txt_clr).
         /// </summary>
-        private sealed class gp
+        private sealed class RefineTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Gift_sub_category root;

@@ -420,7 +420,7 @@ namespace SELLEREL
             loose_listview.HeightRequest = looseListHeight;
 
             var looseTemplate = new DataTemplate();
-            var looseTemplateLoader = new jh();
+            var looseTemplateLoader = new LooseTemplateLoader();
             looseTemplateLoader.parentValues = new object[] { looseTemplate, loose_listview, looseListStack, mainInnerStack, mainStack, main_layout, super_grid, contentGrid, this };
             looseTemplateLoader.root = this;
             ((Xamarin.Forms.Internals.IDataTemplate)looseTemplate).LoadTemplate = looseTemplateLoader.LoadDataTemplate;
@@ -487,7 +487,7 @@ namespace SELLEREL
                 SeparatorVisibility = SeparatorVisibility.None
             };
             var gramsTemplate = new DataTemplate();
-            var gramsTemplateLoader = new ji();
+            var gramsTemplateLoader = new GramsTemplateLoader();
             gramsTemplateLoader.parentValues = new object[] { gramsTemplate, ListView1, gramsStack, list_grams, main_layout, super_grid, contentGrid, this };
             gramsTemplateLoader.root = this;
             ((Xamarin.Forms.Internals.IDataTemplate)gramsTemplate).LoadTemplate = gramsTemplateLoader.LoadDataTemplate;
@@ -540,7 +540,7 @@ namespace SELLEREL
                 SeparatorVisibility = SeparatorVisibility.None
             };
             var priceTemplate = new DataTemplate();
-            var priceTemplateLoader = new jj();
+            var priceTemplateLoader = new PriceTemplateLoader();
             priceTemplateLoader.parentValues = new object[] { priceTemplate, ListView2, shortListStack, short_list, main_layout, super_grid, contentGrid, this };
             priceTemplateLoader.root = this;
             ((Xamarin.Forms.Internals.IDataTemplate)priceTemplate).LoadTemplate = priceTemplateLoader.LoadDataTemplate;

@@ -10,7 +10,7 @@ namespace SELLEREL
 {
     public partial class Find_a_Tea_sub_category
     {
-        private sealed partial class jh
+        private sealed partial class LooseTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Tea_sub_category root;
@@ -258,7 +258,7 @@ namespace SELLEREL
         /// Builds one row of the weight list: a grid coloured by the variant's bg_color, tapped
         /// into grams_ItemSelected, showing VariantText.
         /// </summary>
-        private sealed partial class ji
+        private sealed partial class GramsTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Tea_sub_category root;
@@ -280,7 +280,7 @@ namespace SELLEREL
         /// <summary>
         /// Builds one row of the sort list: a grid tapped into short_ItemSelected, showing sort_by.
         /// </summary>
-        private sealed partial class jj
+        private sealed partial class PriceTemplateLoader
         {
             internal object[] parentValues;
             internal Find_a_Tea_sub_category root;

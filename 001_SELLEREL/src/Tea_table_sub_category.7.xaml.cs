@@ -15,7 +15,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the product list (loose_listview): each row is CreateSubCategoryCell's.
         /// </summary>
-        private sealed partial class tl
+        private sealed partial class LooseTemplateLoader
         {
             internal object[] parentValues;
             internal Tea_table_sub_category root;

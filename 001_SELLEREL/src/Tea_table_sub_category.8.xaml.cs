@@ -10,7 +10,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the weight list (ListView1): one CreateGramsItemTemplate row.
         /// </summary>
-        private sealed partial class tm
+        private sealed partial class GramsTemplateLoader
         {
             internal object[] parentValues;
             internal Tea_table_sub_category root;
@@ -21,7 +21,7 @@ namespace SELLEREL
         /// <summary>
         /// Row loader of the sort list (ListView2): one CreateSortItemTemplate row.
         /// </summary>
-        private sealed partial class tn
+        private sealed partial class PriceTemplateLoader
         {
             internal object[] parentValues;
             internal Tea_table_sub_category root;

@@ -283,7 +283,7 @@ namespace SELLEREL {
                 HeightRequest = new OnIdiom<double> { Tablet = 1020D, Phone = 720D }
             };
             var looseTemplate = new DataTemplate();
-            var looseTemplateLoader = new tl {
+            var looseTemplateLoader = new LooseTemplateLoader {
                 parentValues = new object[] { looseTemplate, loose_listview, looseListStack, contentStack, mainStack, main_layout, pageGrid, rootGrid, this },
                 root = this
             };
@@ -342,7 +342,7 @@ namespace SELLEREL {
                 SeparatorVisibility = SeparatorVisibility.None
             };
             var gramsTemplate = new DataTemplate();
-            var gramsTemplateLoader = new tm {
+            var gramsTemplateLoader = new GramsTemplateLoader {
                 parentValues = new object[] { gramsTemplate, ListView1, gramsPanel, list_grams, main_layout, pageGrid, rootGrid, this },
                 root = this
             };
@@ -389,7 +389,7 @@ namespace SELLEREL {
                 SeparatorVisibility = SeparatorVisibility.None
             };
             var priceTemplate = new DataTemplate();
-            var priceTemplateLoader = new tn {
+            var priceTemplateLoader = new PriceTemplateLoader {
                 parentValues = new object[] { priceTemplate, ListView2, pricePanel, short_list, main_layout, pageGrid, rootGrid, this },
                 root = this
             };
@@ -412,7 +412,7 @@ namespace SELLEREL {
                 HeightRequest = new OnIdiom<double> { Tablet = 1020D, Phone = 720D }
             };
             var refineTemplate = new DataTemplate();
-            var refineTemplateLoader = new tp {
+            var refineTemplateLoader = new RefineTemplateLoader {
                 parentValues = new object[] { refineTemplate, Refine_listview, main_search_layout, pageGrid, rootGrid, this },
                 root = this
             };

@@ -4,7 +4,7 @@ using Xamarin.Forms.Internals;
 
 namespace SELLEREL {
     public partial class Tea_table_sub_category : ContentPage {
-        private sealed partial class tp {
+        private sealed partial class RefineTemplateLoader {
             internal object[] parentValues;
             internal Tea_table_sub_category root;
 

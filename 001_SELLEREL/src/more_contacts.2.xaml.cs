@@ -38,17 +38,17 @@ namespace SELLEREL
         }
 
         /// <summary>
-        /// Row loaders that InitializeComponent hands to the two lists: lh makes a title row,
-        /// li an enquiry-type row.
+        /// Row loaders that InitializeComponent hands to the two lists: TypeTemplateLoader makes a title row,
+        /// EnquiryTemplateLoader an enquiry-type row.
         /// </summary>
-        class lh
+        class TypeTemplateLoader
         {
             public more_contacts root;
             public object[] parentValues;
             public object LoadDataTemplate() => root.type_item_template.CreateContent();
         }
 
-        class li
+        class EnquiryTemplateLoader
         {
             public more_contacts root;
             public object[] parentValues;

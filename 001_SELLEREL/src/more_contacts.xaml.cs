@@ -631,7 +631,7 @@ namespace SELLEREL
             };
             Grid.SetRow(type_list, 1);
 
-            var typeTemplateLoader = new lh { root = this };
+            var typeTemplateLoader = new TypeTemplateLoader { root = this };
             var typeTemplate = new DataTemplate(typeTemplateLoader.LoadDataTemplate);
             typeTemplateLoader.parentValues = new object[] { typeTemplate, ListView1, typeListPanel, type_list, rootGrid, this };
             ListView1.ItemTemplate = typeTemplate;
@@ -695,7 +695,7 @@ namespace SELLEREL
             };
             Grid.SetRow(enquiry_list, 1);
 
-            var enquiryTemplateLoader = new li { root = this };
+            var enquiryTemplateLoader = new EnquiryTemplateLoader { root = this };
             var enquiryTemplate = new DataTemplate(enquiryTemplateLoader.LoadDataTemplate);
             enquiryTemplateLoader.parentValues = new object[] { enquiryTemplate, ListView2, enquiryListPanel, enquiry_list, rootGrid, this };
             ListView2.ItemTemplate = enquiryTemplate;
