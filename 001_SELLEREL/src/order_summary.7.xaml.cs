@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace SELLEREL
-{ 
-    public partial class order_summary : ContentPage
-    {
-    }
-}
