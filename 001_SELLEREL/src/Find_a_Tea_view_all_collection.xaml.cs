@@ -61,21 +61,21 @@ namespace SELLEREL
 
                     // A null or non-JSON ReturnData, or a missing Group array, throws here or in
                     // the loop and lands in the catch, which shows "Something went wrong".
-                    RootObject richard_man = JsonConvert.DeserializeObject<RootObject>(httpResponse.ReturnData);
+                    RootObject collections = JsonConvert.DeserializeObject<RootObject>(httpResponse.ReturnData);
 
-                    foreach (var new_sec_1stfield in richard_man.Group)
+                    foreach (var group_item in collections.Group)
 
                     {
-                        Group baru = new Group();
+                        Group tile_item = new Group();
                         // App.Portal is prefixed to AppImage to build the image source bound to
                         // each tile.
-                        baru.TeaPhoto = App.Portal + new_sec_1stfield.AppImage;
-                        baru.TeaLink = new_sec_1stfield.TeaLink;
-                        baru.TeaName = new_sec_1stfield.TeaName;
-                        baru.AppLink = new_sec_1stfield.AppLink;
-                        baru.ChildPageLink = new_sec_1stfield.ChildPageLink;
-                        baru.subtext = new_sec_1stfield.subtext;
-                        product_dt.Add(baru);
+                        tile_item.TeaPhoto = App.Portal + group_item.AppImage;
+                        tile_item.TeaLink = group_item.TeaLink;
+                        tile_item.TeaName = group_item.TeaName;
+                        tile_item.AppLink = group_item.AppLink;
+                        tile_item.ChildPageLink = group_item.ChildPageLink;
+                        tile_item.subtext = group_item.subtext;
+                        product_dt.Add(tile_item);
                     }
 
                     main_listview.ItemsSource = product_dt;

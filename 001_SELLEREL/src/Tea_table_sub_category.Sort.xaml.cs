@@ -88,9 +88,9 @@ namespace SELLEREL
                     }
                         // A failed request or unparsable reply throws into the catch below, which
                         // shows a no-results message rather than a connection error.
-                        var Google = await service.GetAsync(api_url);
+                        var response = await service.GetAsync(api_url);
 						var appp = new model.common_method.add_to_cart();
-						newobject = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.loose_tea_api.RootObject>(Google.ReturnData);
+						newobject = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.loose_tea_api.RootObject>(response.ReturnData);
 						// Reads the login row with key 1; Get throws if that row is absent, which
 						// also lands in the catch.
 						var cur_user = App._sqLiteConnection.Get<SQLite_AppSample.Login_sql>(1);

@@ -90,11 +90,11 @@ namespace SELLEREL
                     }
                     else
                     {
-                        string Invalid_user_or_password = App.Api + "api/members/wishlist";
-                        ReturnMessage result = await service.GetAsync(Invalid_user_or_password);
+                        string wishlist_url = App.Api + "api/members/wishlist";
+                        ReturnMessage result = await service.GetAsync(wishlist_url);
                         // Deserialised before the checks below, so a body that is not a JSON array
                         // throws here and ends in the "Something went wrong" popup.
-                        model.api_cls.favourite_get_api.RootObject[] past_booking_popup = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.favourite_get_api.RootObject[]>(result.ReturnData);
+                        model.api_cls.favourite_get_api.RootObject[] wishlist_roots = Newtonsoft.Json.JsonConvert.DeserializeObject<model.api_cls.favourite_get_api.RootObject[]>(result.ReturnData);
                         // Any body containing "error" is reported as invalid credentials. An empty
                         // array shows the empty-state layout.
                         if (result.ReturnData.Contains("error"))
@@ -103,10 +103,10 @@ namespace SELLEREL
                             {
                                 await Navigation.PopAllPopupAsync();
                             }
-                            no_internet delete_popup = new no_internet("Invalid Email Address or Password");
-                            await Navigation.PushPopupAsync(delete_popup);
+                            no_internet error_popup = new no_internet("Invalid Email Address or Password");
+                            await Navigation.PushPopupAsync(error_popup);
                         }
-                        else if (past_booking_popup.Length == 0)
+                        else if (wishlist_roots.Length == 0)
                         {
                             this.main_layout.IsVisible = false;
                             this.error_stack.IsVisible = true;
@@ -119,7 +119,7 @@ namespace SELLEREL
                         {
                             // Only the first wishlist root decides emptiness, but the loop below
                             // walks every root.
-                            if (past_booking_popup.FirstOrDefault().Products.Count() == 0)
+                            if (wishlist_roots.FirstOrDefault().Products.Count() == 0)
                             {
                                 this.main_layout.IsVisible = false;
                                 this.error_stack.IsVisible = true;
@@ -137,9 +137,9 @@ namespace SELLEREL
                                     Dt_cart_obj.Add(result11);
                                 }
 
-                                foreach (var person2 in past_booking_popup)
+                                foreach (var wishlist_root in wishlist_roots)
                                 {
-                                    foreach (var item1 in person2.Products)
+                                    foreach (var item1 in wishlist_root.Products)
                                     {
                                         model.api_cls.loose_tea_api.Product a2 = new model.api_cls.loose_tea_api.Product();
                                         a2.id = item1.ProductId;
