@@ -115,7 +115,6 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 return "error";
             }
         }

@@ -163,7 +163,6 @@ namespace SELLEREL
             catch(Exception e)
             {
                 Task.Run(() => AnalyticsService.Report(e));
-                e.ToString();
                 // "error" is not a number, so the Convert.ToInt32 call in con_method throws and
                 // its catch hides the badge.
                 return "error";

@@ -624,7 +624,6 @@ namespace SELLEREL
                 // The report is started with Task.Run and not awaited, so it does not delay the
                 // error popup. Any failure inside it is not observed here.
                 Task.Run(() => AnalyticsService.Report(ex,"save_tap",907,"C:\\00_Projects\\BELVEVO Mobile Project\\SELLEREL\\SELLEREL\\Create_account_billing.xaml.cs"));
-                ex.ToString();
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);

@@ -112,7 +112,6 @@ namespace SELLEREL
 
             catch (Exception ae)
             {
-                ae.ToString();
                 // Reporting runs off the UI thread so the error popup is not delayed.
                 Task.Run(() => AnalyticsService.Report(ae));
                 if (PopupNavigation.Instance.PopupStack.Any())

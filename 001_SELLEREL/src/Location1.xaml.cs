@@ -80,7 +80,6 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any() == true)
                 {
                     await Navigation.PopAllPopupAsync(true);

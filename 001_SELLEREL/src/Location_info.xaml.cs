@@ -180,7 +180,6 @@ namespace SELLEREL {
                 // Reporting runs on a background task and is not awaited, so a slow or failing
                 // report never holds up the error popup.
                 _ = Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any()) {
                     await Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(Navigation);
                 }
@@ -260,7 +259,6 @@ namespace SELLEREL {
             }
             catch (Exception ex) {
                 _ = Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any()) {
                     await Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(Navigation);
                 }

@@ -155,7 +155,6 @@ namespace SELLEREL
                 // Reporting runs in the background so the error popup is not delayed. The task is
                 // not awaited.
                 var _ = Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);
@@ -336,7 +335,6 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 var _ = Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);
@@ -594,7 +592,6 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 var _ = Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);

@@ -106,7 +106,6 @@ namespace SELLEREL
                 // Reporting runs fire-and-forget so the error popup is not delayed. Any failure,
                 // including a null landing response, ends here.
                 Task.Run(() => AnalyticsService.Report(ex));
-                ex.ToString();
                 no_internet no_Internet1 = new no_internet("Something went wrong");
                 await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(this.Navigation, no_Internet1, true);
             }

@@ -99,7 +99,6 @@ namespace SELLEREL
                 // Reporting runs on a pool thread and is not awaited, so the error popup does not
                 // wait for it.
                 Task task = Task.Run(() => AnalyticsService.Report(ex, "Order_receipt_Appearing", 78, "C:\\00_Projects\\BELVEVO Mobile Project\\SELLEREL\\SELLEREL\\Order_receipt.xaml.cs"));
-                ex.ToString();
 
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {

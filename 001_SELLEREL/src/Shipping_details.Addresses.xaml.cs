@@ -254,7 +254,7 @@ namespace SELLEREL
                 {
                     // The report is started without being awaited, so the error popup is not
                     // delayed by it.
-                    Task reportTask = Task.Run(() =>
+                    _ = Task.Run(() =>
                     {
                         return AnalyticsService.Report(ex);
                     });
@@ -262,7 +262,6 @@ namespace SELLEREL
                     {
                         await Navigation.PopAllPopupAsync();
                     }
-                    string a = reportTask.ToString();
                     // Cancellation is detected from the exception text, which also covers a
                     // TaskCanceledException wrapped inside another exception. In that case a
                     // notice shows for 4000 ms (4 seconds), then the page is rebuilt.
@@ -362,7 +361,7 @@ namespace SELLEREL
                 }
                 catch (Exception ex)
                 {
-                    Task reportTask = Task.Run(() =>
+                    _ = Task.Run(() =>
                     {
                         return AnalyticsService.Report(ex);
                     });
@@ -370,9 +369,6 @@ namespace SELLEREL
                     {
                         await Navigation.PopAllPopupAsync();
                     }
-                    // Only the task's type name is read. The report itself keeps running in the
-                    // background.
-                    string a = reportTask.ToString();
                     if (ex.ToString().Contains("TaskCanceledException"))
                     {
                         refresh popup = new refresh("Your shopping bag is updated");

@@ -233,12 +233,11 @@ namespace SELLEREL
                 #region..............Exception Log...................
                 // The report runs in the background without being awaited, so a slow report does
                 // not hold up the error popup.
-                var reportTask = Task.Run(async () => await AnalyticsService.Report(ex, "country_done_tap", 1462, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));
+                _ = Task.Run(async () => await AnalyticsService.Report(ex, "country_done_tap", 1462, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();
                 }
-                reportTask.ToString();
                 // A cancelled request is treated as the cart having changed. The notice is shown
                 // for 4 seconds, and then the page is rebuilt with showUIAsync.
                 if (ex.ToString().Contains("TaskCanceledException"))
@@ -277,7 +276,7 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 #region..............Exception Log...................
-                var reportTask = Task.Run(async () => await AnalyticsService.Report(ex, "type_done_tap", 1502, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
+                _ = Task.Run(async () => await AnalyticsService.Report(ex, "type_done_tap", 1502, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
                 #endregion
             }
         }
@@ -435,7 +434,7 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 #region..............Exception Log...................
-                var reportTask = Task.Run(async () => await AnalyticsService.Report(ex, "time_done_Tapped", 1670, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
+                _ = Task.Run(async () => await AnalyticsService.Report(ex, "time_done_Tapped", 1670, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
                 #endregion
             }
         }
@@ -509,8 +508,7 @@ namespace SELLEREL
                     {
                         await Navigation.PopAllPopupAsync();
                     }
-                    var reportTask = Task.Run(async () => await AnalyticsService.Report(ex, "shipping_method_done_Tapped", 1740, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
-                    reportTask.ToString();
+                    _ = Task.Run(async () => await AnalyticsService.Report(ex, "shipping_method_done_Tapped", 1740, @"C:\00_Projects\BELVEVO Mobile Project\SELLEREL\SELLEREL\Shipping_details.xaml.cs"));//Line number here
                     // Same cart-changed handling as in country_done_tap: a 4-second notice, then
                     // the page is rebuilt.
                     if (ex.ToString().Contains("TaskCanceledException"))

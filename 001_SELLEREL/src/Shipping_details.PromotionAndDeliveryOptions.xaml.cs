@@ -455,15 +455,12 @@ namespace SELLEREL
                 }
                 catch (Exception ex)
                 {
-                    Task reportTask = Task.Run(() => AnalyticsService.Report(ex));
+                    _ = Task.Run(() => AnalyticsService.Report(ex));
                     if (PopupNavigation.Instance.PopupStack.Any())
                     {
                         await Navigation.PopAllPopupAsync(true);
                     }
 
-                    // Only turns the task into a string and throws the result away. Reporting
-                    // still runs unawaited.
-                    reportTask.ToString();
                     if (ex.ToString().Contains("TaskCanceledException"))
                     {
                         refresh no_int = new refresh("Your shopping bag is updated");

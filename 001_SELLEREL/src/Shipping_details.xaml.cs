@@ -212,14 +212,13 @@ namespace SELLEREL
             }
             catch (Exception e)
             {
-                // The report runs in the background and is not awaited. Its Task is only turned
-                // into a string, so reporting never holds up the error popup.
-                Task reportTask = Task.Run(() => AnalyticsService.Report(e));
+                // The report runs in the background and is not awaited, so reporting never holds up
+                // the error popup.
+                _ = Task.Run(() => AnalyticsService.Report(e));
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
                 {
                     await this.Navigation.PopAllPopupAsync();
                 }
-                string MessageTest = reportTask.ToString();
                 // A cancelled request is found by its type name in the exception text. For it, the
                 // user sees a 4-second "bag updated" notice and the whole page reloads through a
                 // recursive call. Repeated cancellations keep recursing.
@@ -494,8 +493,7 @@ namespace SELLEREL
                     }
                     catch (Exception exc)
                     {
-                        Task reportTask = Task.Run(() => AnalyticsService.Report(exc));
-                        string MessageTest = reportTask.ToString();
+                        _ = Task.Run(() => AnalyticsService.Report(exc));
                         if (exc.ToString().Contains("TaskCanceledException"))
                         {
                             refresh rp = new refresh("Your shopping bag is updated");

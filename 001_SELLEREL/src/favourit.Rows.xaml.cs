@@ -418,7 +418,6 @@ namespace SELLEREL
             {
                 Exception ex = eX;
                 _ = Task.Run(() => ex.Report());
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync(true);

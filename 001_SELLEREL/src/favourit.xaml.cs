@@ -246,7 +246,6 @@ namespace SELLEREL
                     AnalyticsService.Report(
                         ex,
                         nameof(Favourit_AppearingAsync)));
-                ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();

@@ -829,7 +829,6 @@ namespace SELLEREL
                 // The report runs on a background task that is not awaited, so the popup handling
                 // below does not wait for it.
                 Task.Run(() => AnalyticsService.Report(e));
-                e.ToString();
 
                 // Any open popups, including the loading popup, are closed before the error
                 // message is shown.

@@ -140,7 +140,6 @@ namespace SELLEREL
                 // The report runs on a background task and is not awaited, so a failure inside the
                 // report itself goes unobserved.
                 var a = Task.Run(async () => { await AnalyticsService.Report(ex); });
-                ex.ToString();
 
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
@@ -376,7 +375,6 @@ namespace SELLEREL
             catch (Exception ex)
             {
                 var a = Task.Run(async () => { await AnalyticsService.Report(ex); });
-                ex.ToString();
 
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {

@@ -312,7 +312,6 @@ namespace SELLEREL
                 // delay the popup.
                 System.Threading.Tasks.Task.Run(() => AnalyticsService.Report(ex, nameof(My_orders_history_Appearing)));
 
-                string e = ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();

@@ -324,13 +324,12 @@ namespace SELLEREL
 
                 // The report runs on a thread-pool task that is not awaited, so the popup handling
                 // below does not wait for analytics.
-                Task reportTask = Task.Run(() => AnalyticsService.Report(ex));
+                _ = Task.Run(() => AnalyticsService.Report(ex));
                 var jk = ex.ToString();
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();
                 }
-                reportTask.ToString();
 
 
                 // Cancellations and errors whose text contains "UnwrapPromise" rerun the whole
@@ -442,7 +441,7 @@ namespace SELLEREL
             catch (Exception ex)
             {
 
-                Task reportTask = Task.Run(() => AnalyticsService.Report(ex));
+                _ = Task.Run(() => AnalyticsService.Report(ex));
 
                 var jk = ex.ToString();
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())

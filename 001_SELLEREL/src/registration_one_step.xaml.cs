@@ -616,7 +616,6 @@ namespace SELLEREL
                 // The exception report runs in the background and is not awaited, so the user's
                 // message is not held up by it.
                 _ = Task.Run(() => AnalyticsService.Report(ex));
-                string e1 = ex.ToString();
                 if (PopupNavigation.Instance.PopupStack.Any())
                 {
                     await Navigation.PopAllPopupAsync();

@@ -129,7 +129,6 @@ namespace SELLEREL.model.common_method
                     AnalyticsService.Report(e);
                 });
 
-                string stre = e.ToString();
               
                 return "error";
             }
