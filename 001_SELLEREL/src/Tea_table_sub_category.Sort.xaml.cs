@@ -61,17 +61,12 @@ namespace SELLEREL
                         }
 
                     }
-                    // This block runs after the branches above and always reassigns api_url, so
-                    // only its result is used for the request; it also sets the category header
-                    // whenever refine filters are present.
+                    // This block runs after the branches above. With refine filters it keeps the
+                    // address built there (the search text or the category part, plus the filters)
+                    // and sets the category header.
                     if (refine_search_str != "")
                     {
                         loose_listview.Header = main_stack_main;
-                        // With refine filters the query keeps the search text or the category
-                        // part and adds the filters to it.
-                        api_url = (search_str != "" || main_layout.IsVisible == false)
-                            ? App.Api + "api/jsonproducts?q=" + search_str + " " + "&SortBy=" + api_order + refine_search_str + "&pageNum=1"
-                            : App.Api + main_api_part + "&SortBy=" + api_order + refine_search_str + "&pageNum=1";
                     }
                     else
                     {
