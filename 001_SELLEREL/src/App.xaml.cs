@@ -5,6 +5,7 @@ using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -117,6 +118,17 @@ namespace SELLEREL
                 Task.Run(() => AnalyticsService.Report(ex));
                 return "error";
             }
+        }
+
+        /// <summary>
+        /// The form in which the login row keeps a password: a random salt and the PBKDF2 hash of
+        /// the password with it, both Base64, as "salt:hash". Given that stored form, the password
+        /// is hashed with its salt instead, so equal results mean the same password.
+        /// </summary>
+        public static string hash_password(string password, string stored = null)
+        {
+            byte[] salt = stored == null ? RandomNumberGenerator.GetBytes(16) : Convert.FromBase64String(stored.Split(':')[0]);
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32));
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace SELLEREL
                 access_token = "bearer " + res.access_token,
                 created_date = DateTime.Now.Day + "-" + App.getMonthName(DateTime.Now.Month.ToString()) + "-" + DateTime.Now.Year + " " + add_hr + ":" + add_min + ":" + add_sec,
                 expires_in = res.expires_in,
-                password = p_pwd,
+                password = App.hash_password(p_pwd),
                 refresh_token = res.refresh_token,
                 token_type = res.token_type,
                 user_name = p_email

@@ -174,7 +174,7 @@ namespace SELLEREL {
 					access_token = "bearer " + obj.access_token,
 					created_date = DateTime.Now.Day.ToString() + "-" + App.getMonthName(DateTime.Now.Month.ToString()) + "-" + DateTime.Now.Year.ToString() + " " + hr + ":" + min + ":" + sec,
 					expires_in = obj.expires_in,
-					password = pwd_txt.Text,
+					password = App.hash_password(pwd_txt.Text),
 					refresh_token = obj.refresh_token,
 					token_type = obj.token_type,
 					user_name = email_txt.Text

@@ -155,7 +155,7 @@ namespace SELLEREL
                             + DateTime.Now.Year.ToString() + " " + hours +
                                 ":" + min + ":" + second + "",
                             expires_in = token.expires_in,
-                            password = pwd_txt.Text,
+                            password = App.hash_password(pwd_txt.Text),
                             refresh_token = token.refresh_token,
                             token_type = token.token_type,
                             user_name = email_txt.Text,

@@ -68,7 +68,7 @@ namespace SELLEREL
                         no_internet noss = new no_internet("New password can not be same.");
                         await Navigation.PushPopupAsync(noss);
                     }
-                    else if (old_pwd.Text.Trim() == sql.password)
+                    else if (App.hash_password(old_pwd.Text.Trim(), sql.password) == sql.password)
                     {
                         if (await change_pwd_api() == "success")
                         {

@@ -211,7 +211,7 @@ namespace SELLEREL
                 access_token = "bearer " + lst_login.access_token,
                 created_date = DateTime.Now.Day + "-" + App.getMonthName((DateTime.Now.Month.ToString())) + "-" + DateTime.Now.Year + " " + hour + ":" + min + ":" + sec,
                 expires_in = lst_login.expires_in,
-                password = pwd_txt.Text,
+                password = App.hash_password(pwd_txt.Text),
                 refresh_token = lst_login.refresh_token, 
                 token_type = lst_login.token_type,
                 user_name = email_txt.Text

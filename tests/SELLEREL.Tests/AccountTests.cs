@@ -43,6 +43,7 @@ namespace SELLEREL.Tests
         {
             var app = SignedIn();
             Assert.Contains("WELCOME, Ms. Jane Tan", app.Last);
+            Assert.DoesNotContain(AppSession.Password, AppSession.StoredPassword);
             app.Tap("arrow_back.png");
             app.Tap("find-a-tea.jpg");
             app.Tap("ACCOUNT");

@@ -106,6 +106,9 @@ namespace SELLEREL.Tests
             return Tap("SIGN IN");
         }
 
+        /// <summary>What the app's login row keeps as the password.</summary>
+        public static string StoredPassword => App._sqLiteConnection.Get<SQLite_AppSample.Login_sql>(1).password;
+
         public int NumberOf(string text)
         {
             var n = Screen.NumberOf(text);
