@@ -385,9 +385,9 @@ namespace SELLEREL
                                     m.is_vis_variant_stack = true;
                                 }
 
-                                // This is a substring check on the favourite id string, not a list
-                                // lookup.
-                                if (fav_list_pids.Contains(item.id))
+                                // The favourite id string is split at its commas, so only a whole id
+                                // matches.
+                                if (fav_list_pids.Split(',').Contains(item.id))
                                     m.fav_typ_img = "favourite2.png";
                                 else
                                     m.fav_typ_img = "favourite.png";

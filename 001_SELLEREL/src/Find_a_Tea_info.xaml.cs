@@ -123,9 +123,9 @@ namespace SELLEREL
                         }
                     }
                     // fav_item_ids stays empty unless favourites were fetched, so the product then
-                    // always shows as not a favourite. The check is a substring match on the
-                    // returned ID string.
-                    if (fav_item_ids.Contains(PRODUCT_ID))
+                    // always shows as not a favourite. The check looks for the whole id among the
+                    // comma-separated IDs returned.
+                    if (fav_item_ids.Split(',').Contains(PRODUCT_ID))
                     {
                         fav_img.Source = "favourite2.png";
                     }

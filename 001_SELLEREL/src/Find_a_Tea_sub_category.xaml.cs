@@ -354,9 +354,9 @@ namespace SELLEREL
                             f.is_vis_variant_stack = true;
                         }
 
-                        // fav_list_pids is one string, so this is a substring test. An id that is
-                        // contained inside another favourite id also counts as a match.
-                        if (fav_list_pids.Contains(item.id))
+                        // fav_list_pids is one string, split at its commas so that only a whole
+                        // favourite id matches.
+                        if (fav_list_pids.Split(',').Contains(item.id))
                         {
                             f.fav_typ_img = "favourite2.png";
                         }

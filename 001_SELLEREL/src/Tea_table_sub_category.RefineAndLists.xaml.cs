@@ -431,9 +431,9 @@ namespace SELLEREL
 
 
 
-                                // Substring match on the favourite id string, so an id contained
-                                // inside a longer id also counts as a favourite.
-                                if (fav_list_pids.Contains(item.id))
+                                // The favourite id string is split at its commas, so an id contained
+                                // inside a longer id does not count as a favourite.
+                                if (fav_list_pids.Split(',').Contains(item.id))
                                 {
                                     itemm.fav_typ_img = "favourite2.png";
                                 }

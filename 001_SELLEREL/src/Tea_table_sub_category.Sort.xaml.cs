@@ -137,9 +137,9 @@ namespace SELLEREL
 
 
 
-							// A substring test on the joined id string, so an id that is part of a
-							// longer favourite id also counts as a favourite.
-							if (fav_list_pids.Contains(item.id))
+							// The joined id string is split at its commas, so an id that is part of
+							// a longer favourite id does not count as a favourite.
+							if (fav_list_pids.Split(',').Contains(item.id))
 							{
 								new_pdt.fav_typ_img = "favourite2.png";
 							}

@@ -342,8 +342,8 @@ namespace SELLEREL
                             c.is_vis_variant_stack = true;
                         }
 
-                        // fav_list_pids is one string, so this is a substring test against the id.
-                        if (fav_list_pids.Contains(item.id))
+                        // fav_list_pids is one string, split at its commas to match whole ids.
+                        if (fav_list_pids.Split(',').Contains(item.id))
                         {
                             c.fav_typ_img = "favourite2.png";
                         }

@@ -147,10 +147,10 @@ namespace SELLEREL
                         }
                     }
 
-                    // This is a substring test against the whole string returned by
+                    // This looks for the whole id among the comma-separated ids returned by
                     // get_fav_pid_method. It chooses between the filled and the outline favourite
                     // icon.
-                    if (fav_list_pids.Contains(PRODUCT_ID))
+                    if (fav_list_pids.Split(',').Contains(PRODUCT_ID))
                     {
                         fav_img.Source = "favourite2.png";
                     }

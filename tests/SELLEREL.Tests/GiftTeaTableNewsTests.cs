@@ -179,18 +179,34 @@ namespace SELLEREL.Tests
         {
             var app = AppSession.Start();
             Forget(Sam, "5003");
-            lock (ShopServer.Store.Lock)
-                ShopServer.Store.MemberByEmail(Sam).Wishlist.Add(new WishItem { ProductId = "5003" });
-            app.Tap("find-a-gift.jpg");
-            app.Tap("gifts/gourmet.jpg");
-            Assert.Contains("favourite.png", Icon(app, "Tea Macarons Box", "favourite"));
+            var store = ShopServer.Store;
+            var shorter = Newtonsoft.Json.JsonConvert.DeserializeObject<Product>(Newtonsoft.Json.JsonConvert.SerializeObject(store.Product("5003")));
+            shorter.Id = "500";   // its id is part of the favourite's
+            shorter.Name = "Mini Macarons Box";
+            lock (store.Lock)
+            {
+                store.MemberByEmail(Sam).Wishlist.Add(new WishItem { ProductId = "5003" });
+                store.Products.Add(shorter);
+            }
+            try
+            {
+                app.Tap("find-a-gift.jpg");
+                app.Tap("gifts/gourmet.jpg");
+                Assert.Contains("favourite.png", Icon(app, "Tea Macarons Box", "favourite"));
 
-            TapIcon(app, "Tea Macarons Box", "shoppinglist.png");
-            Assert.Contains("Please sign in to purchase products.", app.Last);
-            app.Type("Email Address", Sam);
-            app.Type("Password", AppSession.Password);
-            app.Tap("SIGN IN");
-            Assert.Contains("favourite2.png", Icon(app, "Tea Macarons Box", "favourite"));
+                TapIcon(app, "Tea Macarons Box", "shoppinglist.png");
+                Assert.Contains("Please sign in to purchase products.", app.Last);
+                app.Type("Email Address", Sam);
+                app.Type("Password", AppSession.Password);
+                app.Tap("SIGN IN");
+                Assert.DoesNotContain(AppSession.Password, AppSession.StoredPassword);
+                Assert.Contains("favourite2.png", Icon(app, "Tea Macarons Box", "favourite"));
+                Assert.Contains("favourite.png", Icon(app, "Mini Macarons Box", "favourite"));
+            }
+            finally
+            {
+                lock (store.Lock) store.Products.Remove(shorter);
+            }
 
             TapIcon(app, "Tea Macarons Box", "shoppinglist.png");
             app.Run("tap " + Row(app, "1"));
@@ -308,6 +324,7 @@ namespace SELLEREL.Tests
             app.Type("Email Address", member.Email);
             app.Type("Password", AppSession.Password);
             app.Tap("SIGN IN");
+            Assert.DoesNotContain(AppSession.Password, AppSession.StoredPassword);
             Assert.Contains("== find_a_gift_info", app.Last);
             Assert.Contains("favourite2.png", app.Last);
             Assert.Single(Regex.Matches(app.Last, "Darjeeling First Flush"));  // the reload doesn't double the strips
