@@ -214,9 +214,9 @@ namespace SELLEREL
 
                 }
 
-                // Clearing the stack here also dismisses any popup pushed above that is still
-                // open, such as the no-account or no-internet popup.
-                if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any())
+                // The stack is cleared here only when a loading popup was left behind, so a message
+                // pushed above, such as the no-account or no-internet popup, stays open.
+                if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.OfType<LoadingPopupPagemytwg>().Any())
                 {
                     await Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(Navigation, true);
                 }

@@ -101,6 +101,20 @@ namespace SELLEREL.Tests
             Tap(app, "20", "DONE", exact: true);
             Assert.Contains("Item is currently unavailable", app.Tap("DONE"));
             Assert.Equal(3, Cart(m).Lines.Single().Quantity);
+
+            app.Run("wait 3");
+            app.Tap("QTY   3");
+            Tap(app, "2", "DONE", exact: true);
+            var before = Environment.GetEnvironmentVariable("SELLEREL_CONNECTIVITY");
+            Environment.SetEnvironmentVariable("SELLEREL_CONNECTIVITY", "none");
+            try
+            {
+                Assert.Contains("Please check your internet connection", app.Tap("DONE"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SELLEREL_CONNECTIVITY", before);
+            }
         }
 
         [Fact]
