@@ -22,6 +22,7 @@ namespace SELLEREL
     {
         private string mem_type;
         private int shipping_add_id;
+        private bool reloaded;
         public ObservableCollection<model.api_cls.get_addres.RootObject> address_dt { get; set; }
         public ObservableCollection<model.api_cls.member_info.RootObject> personal_dt { get; set; }
         public ObservableCollection<model.api_cls.my_order_history_cls.RootObject> my_order_dt { get; set; }
@@ -195,10 +196,11 @@ namespace SELLEREL
                         await Navigation.PopAllPopupAsync();
                     }
                     // Cancellation and promise-unwrap failures are matched by the exception text
-                    // and trigger a full reload. The refresh flag is still true, so showUI runs
-                    // again with a new spinner.
-                    if (error.Contains("TaskCanceledException") || error.Contains("UnwrapPromise"))
+                    // and trigger one full reload. The refresh flag is still true, so showUI runs
+                    // again with a new spinner; a second such failure shows the error instead.
+                    if ((error.Contains("TaskCanceledException") || error.Contains("UnwrapPromise")) && !reloaded)
                     {
+                        reloaded = true;
                         showUI();
                     }
                     else
