@@ -109,10 +109,10 @@ namespace Server
                 {
                     ["Attachment"] = "", ["Bom"] = false, ["BomItemId"] = "", ["Date"] = l.Added, ["DiscountId"] = "", ["GiftCardCode"] = "",
                     ["ProductImage"] = p?.Image ?? "", ["Id"] = l.Id, ["ListId"] = 0.0, ["Modified"] = o.Modified, ["OrderId"] = o.Id, ["ParentLineId"] = "",
-                    ["Podoubles"] = 0.0, ["Price"] = Money(s, Math.Round(unit * l.Quantity, 2), vat), ["ProductId"] = l.ProductId, ["ProductName"] = p?.Name ?? "",
+                    ["Points"] = 0.0, ["Price"] = Money(s, Math.Round(unit * l.Quantity, 2), vat), ["ProductId"] = l.ProductId, ["ProductName"] = p?.Name ?? "",
                     ["ProductNumber"] = p?.Number ?? "", ["ProductVariantId"] = l.VariantId, ["ProductVariantText"] = s.SizeText(l.VariantId),
                     ["Quantity"] = (double)l.Quantity, ["Reference"] = null, ["TotalDiscount"] = Money(s, 0, vat), ["Type"] = "0", ["UnitId"] = "",
-                    ["UnitPodoubles"] = 0.0, ["UnitPrice"] = Money(s, unit, vat), ["Volume"] = 0.0, ["Weight"] = 0.0, ["BoxNumber"] = "",
+                    ["UnitPoints"] = 0.0, ["UnitPrice"] = Money(s, unit, vat), ["Volume"] = 0.0, ["Weight"] = 0.0, ["BoxNumber"] = "",
                     ["ParentProductId"] = "", ["LooseTeaParentNo"] = "", ["Gift"] = l.Gift, ["AllowGift"] = p?.AllowGift ?? false, ["DiscountType"] = "None"
                 };
             }).ToList();
@@ -121,9 +121,9 @@ namespace Server
                 {
                     ["Attachment"] = "", ["Bom"] = false, ["BomItemId"] = "", ["Date"] = o.Modified, ["DiscountId"] = voucher.Code, ["GiftCardCode"] = "",
                     ["ProductImage"] = "", ["Id"] = "DL" + o.Id, ["ListId"] = 0.0, ["Modified"] = o.Modified, ["OrderId"] = o.Id, ["ParentLineId"] = "",
-                    ["Podoubles"] = 0.0, ["Price"] = Money(s, off, vat), ["ProductId"] = "", ["ProductName"] = voucher.Name, ["ProductNumber"] = "",
+                    ["Points"] = 0.0, ["Price"] = Money(s, off, vat), ["ProductId"] = "", ["ProductName"] = voucher.Name, ["ProductNumber"] = "",
                     ["ProductVariantId"] = "", ["ProductVariantText"] = "", ["Quantity"] = 1.0, ["Reference"] = null, ["TotalDiscount"] = Money(s, off, vat),
-                    ["Type"] = "1", ["UnitId"] = "", ["UnitPodoubles"] = 0.0, ["UnitPrice"] = Money(s, off, vat), ["Volume"] = 0.0, ["Weight"] = 0.0,
+                    ["Type"] = "1", ["UnitId"] = "", ["UnitPoints"] = 0.0, ["UnitPrice"] = Money(s, off, vat), ["Volume"] = 0.0, ["Weight"] = 0.0,
                     ["BoxNumber"] = "", ["ParentProductId"] = "", ["LooseTeaParentNo"] = "", ["Gift"] = false, ["AllowGift"] = false, ["DiscountType"] = voucher.Kind
                 });
             var price = Money(s, total, vat);
@@ -139,7 +139,7 @@ namespace Server
                 ["LanguageId"] = "LANG2", ["ShopId"] = "SHOP1", ["ShopName"] = "Online Shop", ["Complete"] = o.Complete,
                 ["CompletedDate"] = o.Completed?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "", ["Date"] = o.Created, ["Deleted"] = false,
                 ["IsCart"] = !o.Complete, ["IsCartEditable"] = !o.Complete, ["IsQuote"] = false, ["Modified"] = o.Modified,
-                ["PaymentMethodId"] = o.Complete ? "BRAINTREE" : "", ["CaptureAmount"] = o.Complete ? total : 0.0, ["Comment"] = "", ["TotalPodoubles"] = 0.0,
+                ["PaymentMethodId"] = o.Complete ? "BRAINTREE" : "", ["CaptureAmount"] = o.Complete ? total : 0.0, ["Comment"] = "", ["TotalPoints"] = 0.0,
                 ["TotalPriceFormatted"] = s.Money(total), ["TotalPrice"] = total, ["TotalPriceWithoutVatFormatted"] = s.Money(Math.Round(total / (1 + vat / 100), 2)),
                 ["CustomerAccessUserId"] = (double)(s.Members.IndexOf(member) + 1), ["CustomerAccessUserUserName"] = o.Email,
                 ["OrderCustomFieldValues"] = CustomFields(o),

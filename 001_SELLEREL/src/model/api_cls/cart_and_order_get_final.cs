@@ -261,10 +261,10 @@ namespace SELLEREL.model.api_cls
             public string OrderId { get; set; }
             public string ParentLineId { get; set; }
             /// <summary>
-            /// Podoubles and UnitPodoubles are only filled from JSON keys with exactly these
+            /// Points and UnitPoints are only filled from JSON keys with exactly these
             /// spellings; renaming them breaks deserialization.
             /// </summary>
-            public double Podoubles { get; set; }
+            public double Points { get; set; }
             public Price2 Price { get; set; }
             public string ProductId { get; set; }
             public string ProductName { get; set; }
@@ -283,7 +283,7 @@ namespace SELLEREL.model.api_cls
             public TotalDiscount2 TotalDiscount { get; set; }
             public string Type { get; set; }
             public string UnitId { get; set; }
-            public double UnitPodoubles { get; set; }
+            public double UnitPoints { get; set; }
             public UnitPrice UnitPrice { get; set; }
             public double Volume { get; set; }
             public double Weight { get; set; }
@@ -355,7 +355,7 @@ namespace SELLEREL.model.api_cls
             public string PaymentMethodId { get; set; }
             public double CaptureAmount { get; set; }
             public string Comment { get; set; }
-            public double TotalPodoubles { get; set; }
+            public double TotalPoints { get; set; }
             public string TotalPriceFormatted { get; set; }
             public double TotalPrice { get; set; }
             public string TotalPriceWithoutVatFormatted { get; set; }

@@ -77,7 +77,7 @@ namespace SELLEREL.model.api_cls
             public DateTime LineModified { get; set; }
             public object LineReference { get; set; }
             public string LineUnitId { get; set; }
-            public double LineUnitPodoubles { get; set; }
+            public double LineUnitPoints { get; set; }
             public double LineUnitRewardValue { get; set; }
             public bool LineGift { get; set; }
             public bool LineAllowGift { get; set; }
