@@ -481,8 +481,7 @@ namespace SELLEREL
 
 
                 // Every row is paired with every row, including itself, so this loop runs n×n
-                // times. Each flag ends as whatever the last pair wrote, and the order of
-                // spines_new (country, tea type, intensity) decides the outcome.
+                // times.
                 foreach (var s1 in spines_new)
                 {
 
@@ -603,14 +602,9 @@ namespace SELLEREL
                             if (vs2 != null) vs2.show_extend_refine = false;
                         }
 
-                        // Because s1 is also paired with itself, every row outside the tea-type
-                        // group ends with show_extend_refine false.
-                        if (s1.FacetQuery != Item_categary_click.tea_Type_Facet_Str && s1.FacetQuery == s2.FacetQuery)
-                        {
-                            s1.show_extend_refine = false;
-                            s2.show_extend_refine = false;
-                        }
-                        else if (s1.FacetQuery == Item_categary_click.tea_Type_Facet_Str && s1.FacetQuery == s2.FacetQuery && Item_categary_click.clicked_bool == false)
+                        // Rows outside the tea-type group keep the flags set from test11 and
+                        // test33 above.
+                        if (s1.FacetQuery == Item_categary_click.tea_Type_Facet_Str && s1.FacetQuery == s2.FacetQuery && Item_categary_click.clicked_bool == false)
                         {
                             s1.show_extend_refine = true;
                             if (s1.FacetValue == Item_categary_click.blackTea_faceted_string)
@@ -650,14 +644,6 @@ namespace SELLEREL
                             s1.Label = Item_categary_click.clicked_white_button_str;
                             Item_categary_click.clicked_button = null;
                         }
-                    }
-                    else
-                    {
-                        // Pairs from different groups hide both rows. Because the last write wins,
-                        // a tea-type row stays expanded only if the last row it is paired with is
-                        // also in the tea-type group.
-                        s1.show_extend_refine = false;
-                        s2.show_extend_refine = false;
                     }
 
                 }
