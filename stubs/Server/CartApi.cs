@@ -386,6 +386,7 @@ namespace Server
 
             // Delivery dates and times (to the delivery country that has them), or self-collection dates and shops when
             // the bag holds a product that must be collected.
+            // isdefault is the same on every date (the app reads it from the first date for all): the shop has one time only.
             app.MapGet("/api/Shipping/DeliveryDateTimeSlot", (HttpContext c) => OnCart(c, new JObject(), o =>
             {
                 var self = s.HavingSelfCollection(o);
@@ -396,7 +397,7 @@ namespace Server
                     OrderId = o.Id, IsSelfCollection = self,
                     DeliveryDateTimeCollection = (delivers ? s.Delivery.Dates() : Enumerable.Empty<DateTime>()).Select(d => new
                     {
-                        DeliveryDate = Day(d), DeliveryTime = new { Time = s.Delivery.TimesOn(d), isdefault = s.Delivery.TimesOn(d).Count == 1 }
+                        DeliveryDate = Day(d), DeliveryTime = new { Time = s.Delivery.TimesOn(d), isdefault = s.Delivery.Times.Count == 1 }
                     }),
                     DeliveryDateTimeDTO_SelfCollections = (self ? s.SelfCollection.Dates() : Enumerable.Empty<DateTime>()).Select(d => new
                     {
